@@ -1,0 +1,66 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Axe giant that drops a health pickup whenever its object is destroyed.
+/// </summary>
+public class FireGiant_Axe : Enemy
+{
+    private void Awake()
+    {
+        AddToGameManager();
+        Audio = GetComponentInChildren<AudioSource>();
+    }
+    public override void Attack(Entity target, float damage)
+    {
+        if (!IsDead && canAttack)
+        {
+            target.ChangeHealth(damage, true);
+            SoundManager.Instance.PlayOneShot(new SoundEffect[]{
+            SoundEffect.PlayerHurt1,
+            SoundEffect.PlayerHurt2,
+            SoundEffect.PlayerHurt3,
+        }, UnityEngine.Random.Range(0.2f, 0.5f));
+            // The cooldown is timed by the length of the clip currently playing on layer 0.
+            StartCoroutine(AttackCoolDown(animator.GetCurrentAnimatorClipInfo(0).LongLength));
+        }
+        
+    }
+    public override void ChangeHealth(float amount, bool causeRecoil)
+    {
+        amount = DetermineChangeAmount(amount);
+        this.HealthBar.ChangeHealth(amount);
+    }
+    public override void SelfDestruct()
+    {
+        Destroy(gameObject, 1.3f);
+    }
+    public void PlayIdleSound()
+    {
+        SoundManager.Instance.PlayOneShot(new SoundEffect[]{
+            SoundEffect.FireGiantAnvilHit1,
+            SoundEffect.FireGiantAnvilHit2,
+            SoundEffect.FireGiantAnvilHit3
+        }, 1f, Audio, false);
+    }
+
+    /// <summary>
+    /// This runs on every destroy, including scene unloads, so a pickup can appear even when the
+    /// giant did not die.
+    /// </summary>
+    private void OnDestroy()
+    {
+        GameObject healthCollectible = Instantiate(Resources.Load("Prefabs\\Environment\\Props\\Health_Pickup_collectible")) as GameObject;
+        healthCollectible.transform.position = transform.position;
+    }
+
+    /// <summary>
+    /// Waits one frame before allowing movement again.
+    /// </summary>
+    IEnumerator StallFSM()
+    {
+        yield return null;
+        canMove = true;
+    }
+}

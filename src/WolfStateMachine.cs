@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// The wolf uses the default behaviour for every state.
+/// </summary>
+public class WolfStateMachine : AIStateMachine
+{
+    void Awake()
+    {
+        IdleState = DefaultIdle;
+        AttackState = DefaultAttack;
+        SpottedState = DefaultSpotted;
+        FleeState = DefaultFlee;
+    }
+
+}
