@@ -45,7 +45,7 @@ public class ArrowObject : MonoBehaviour
 
                 // The damage goes to ChangeHealth as given, so a spawner must pass the sign that
                 // means harm.
-                collision.gameObject.GetComponent<Entity>().ChangeHealth(DamageAmount);
+                collision.gameObject.GetComponent<Entity>().ChangeHealth(DamageAmount, true);
 
                 if (StickToPlayer)
                 {

@@ -47,9 +47,9 @@ public class AttackRune : BaseRune
                 canSpellActivate = false;         //stop additional activation until on cooldown
 
                 //Audio
-                SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.RumbleSound }, 1f, audioSource, stopOnSceneTransition: true, followPlayer: true);
+                SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.RumbleSound }, 1f, audioSource, hasPriority: true, isRandomPitch: true);
                 SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.GroundCrackingSound }, 1f, null, false, false);
-                SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.LightRocksHittingGround }, 1f, audioSource, stopOnSceneTransition: true, followPlayer: true);
+                SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.LightRocksHittingGround }, 1f, audioSource, hasPriority: true, isRandomPitch: true);
 
 
 

@@ -33,7 +33,7 @@ public enum MaterialRef { None, Anti_Energy_mat, Enemy_Frozen_mat, Energy_partic
 /// one breaks that lookup.
 /// </summary>
 public enum AnimVariable { XDirection, YDirection, XSpeed, YSpeed, IsMoving, IsDead}
-public enum Direction { UP, DOWN, LEFT, RIGHT}
+public enum Direction { UP, DOWN, LEFT, RIGHT, NONE}
 /// <summary>
 /// New sounds belong at the end. Inserting in the middle shifts the integer value of every later
 /// sound.

@@ -24,7 +24,7 @@ public class IceBlastScript : MonoBehaviour {
 
         // The list must exist before any OnTriggerEnter2D call, since that handler reads it
         // without a null check.
-        colliders = new List<Collider2D>();
+        this.colliders = new List<Collider2D>();
         material = GetComponent<SpriteRenderer>().material;
         // The dissolve starts fully hidden; Reveal then raises the threshold from 0 to 1.
         material.SetFloat("_Threshold", 0);

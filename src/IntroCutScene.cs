@@ -59,7 +59,7 @@ public class IntroCutScene : MonoBehaviour
 
         // Narration stops once the reader leaves the Start page, and it is not restarted on
         // returning.
-        if (getJournalInfo.CurrentPage != JournalPage.Start)
+        if (getJournalInfo.CurrentPage != JournalPage.Opening)
         {
             audioSource.Stop();
         }

@@ -196,6 +196,14 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
+    /// the same one shot for a few sounds given one by one, with the default parameters
+    /// </summary>
+    public void PlayOneShot(params SoundEffect[] sounds)
+    {
+        PlayOneShot(sounds, 1f);
+    }
+
+    /// <summary>
     /// plays a looping ambient sound (like fire crackling) until the sound stop
     /// 
     /// 

@@ -23,18 +23,18 @@ public class SpearObject : MonoBehaviour
         // movement.
         Target = GameManager.Instance.Player.transform.position;
         IsFlying = true;
-        SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.FireGiantSpearWoosh }, volume: 1f, source: GetComponent<AudioSource>(), false, false);
+        SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.FireGiantSpearWoosh }, volumeScale: 1f, source: GetComponent<AudioSource>(), false, false);
     }
 
     private void PlayHitSound(bool isplayer)
     {
         if (isplayer == false)
         {
-            SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.FireGiantSpearHitGround }, volume: 1f, source: GetComponent<AudioSource>(), true, false);
+            SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.FireGiantSpearHitGround }, volumeScale: 1f, source: GetComponent<AudioSource>(), true, false);
         }
         else
         {
-            SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.FireGiantSpearHit1 }, volume: 1f, source: GetComponent<AudioSource>(), true, false);
+            SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.FireGiantSpearHit1 }, volumeScale: 1f, source: GetComponent<AudioSource>(), true, false);
         }
     }
 
@@ -55,7 +55,7 @@ public class SpearObject : MonoBehaviour
                 if (c.transform.gameObject.GetComponent<Entity>() && c.transform.gameObject != myGiant)
                 {
                     IsFlying = false;
-                    c.transform.gameObject.GetComponent<Entity>().ChangeHealth(spearDamage);
+                    c.transform.gameObject.GetComponent<Entity>().ChangeHealth(spearDamage, true);
                     PlayHitSound(true);
                     if (spearStopped != null)
                     { 
@@ -124,7 +124,7 @@ public class SpearObject : MonoBehaviour
                     if (c.transform.gameObject.GetComponent<Entity>() && c.transform.gameObject != myGiant)
                     {
                         IsFlying = false;
-                        c.transform.gameObject.GetComponent<Entity>().ChangeHealth(spearDamage);
+                        c.transform.gameObject.GetComponent<Entity>().ChangeHealth(spearDamage, true);
                         PlayHitSound(true);
                         if (spearStopped != null)
                         {
