@@ -206,6 +206,7 @@ namespace UnityEngine {
             Application.QuitRequested = false;
             AudioListener.pause = false;
             Shader.ClearGlobals();
+            Random.InitState(0);
         }
     }
 }

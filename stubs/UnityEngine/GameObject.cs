@@ -24,6 +24,7 @@ namespace UnityEngine {
             transformField.owner = this;
             components.Add(transformField);
             Engine.Register(this);
+            Engine.RegisterComponent(transformField);
         }
 
         public Transform transform { get { return transformField; } }
@@ -51,7 +52,9 @@ namespace UnityEngine {
                     var rect = new RectTransform { owner = this };
                     rect.CopyFrom(transformField);
                     components[components.IndexOf(transformField)] = rect;
+                    transformField.destroyed = true;
                     transformField = rect;
+                    Engine.RegisterComponent(rect);
                 }
                 return transformField;
             }

@@ -1,0 +1,127 @@
+// Stand-in for the editor's spell prefabs (Prefabs/Spells): the runes' blasts, shield, snake and the frozen effect.
+using UnityEngine;
+
+namespace UnityPlayer
+{
+    public static class SpellPrefabs
+    {
+        public static void Register()
+        {
+            var wasAsset = Engine.AssetMode;
+            Engine.AssetMode = true;
+            Resources.Register("Prefabs/Spells/FrozenEffect", FrozenEffect());
+            Resources.Register("Prefabs/Spells/IceBlast", IceBlast());
+            Resources.Register("Prefabs/Spells/FireBlast", FireBlast());
+            Resources.Register("Prefabs/Spells/Sheild", Shield());
+            Resources.Register("Prefabs/Spells/DrainSnake", DrainSnake());
+            Resources.Register("Prefabs/Spells/DestructionBlast", DestructionBlast());
+            Engine.AssetMode = wasAsset;
+        }
+
+        // The curve a ground tile's FreezeTileAnimScr plays over its 12 s: ice spreads in, holds, and melts.
+        public static AnimationCurve FreezeCurve() =>
+            new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1), new Keyframe(10, 1), new Keyframe(12, 0));
+
+        // Ice crystals shown on a frozen enemy (AIStateMachine parents it and turns it on and off).
+        static GameObject FrozenEffect()
+        {
+            var go = new GameObject("FrozenEffect");
+            Sprite(go, "FrozenEffect", 128, 128, MaterialRef.Ice_shards, 5);
+            var ps = go.AddComponent<ParticleSystem>();
+            ps.duration = 6f; ps.loop = true; ps.startLifetime = 1f; ps.startSpeed = 0.5f;
+            go.AddComponent<ParticleSystemRenderer>().material = ArtAssets.Mat(MaterialRef.Ice_Cast_Particle);
+            return go;
+        }
+
+        // Isaz: a dissolving 3x3 burst around the player whose trigger freezes what it touches.
+        static GameObject IceBlast()
+        {
+            var go = new GameObject("IceBlast");
+            Sprite(go, "IceBlast", 384, 384, MaterialRef.Ice_shards, 4);
+            Trigger(go, new Vector2(2.8f, 2.8f));
+            go.AddComponent<AudioSource>();
+            var ice = go.AddComponent<IceBlastScript>();
+            ScreenPrefabs.Set(ice, "frozenGeyserMaterial", ArtAssets.Mat(MaterialRef.Lava_Geyser_mat));
+            ScreenPrefabs.Set(ice, "frozenEntityMaterial", ArtAssets.Mat(MaterialRef.Enemy_Frozen_mat));
+            return go;
+        }
+
+        // Sowilo: a blast that charges on the player, then (bool "casted") flies seven tiles; its box is sized by the script.
+        static GameObject FireBlast()
+        {
+            var go = new GameObject("FireBlast");
+            Sprite(go, "FireBlast", 384, 128, MaterialRef.Fire_Particles, 4);
+            Trigger(go, new Vector2(1, 1));
+            go.AddComponent<AudioSource>();
+            var c = new RuntimeAnimatorController { name = "FireBlast" };
+            c.AddState("Charge", 0.35f, true, null).When("casted", true, "Blast");
+            c.AddState("Blast", 0.5f, true, null);
+            go.AddComponent<Animator>().runtimeAnimatorController = c;
+            go.AddComponent<FireBlastScript>();
+            var flames = new GameObject("Flames");
+            flames.transform.SetParent(go.transform, false);
+            var ps = flames.AddComponent<ParticleSystem>();
+            ps.duration = 1f; ps.loop = true; ps.startLifetime = 0.3f; ps.startSpeed = 1f;
+            flames.AddComponent<ParticleSystemRenderer>().material = ArtAssets.Mat(MaterialRef.Fire_Particles);
+            flames.AddComponent<FireBlastParticles>();
+            return go;
+        }
+
+        // Algiz: the shield round the player; bool "broken" plays Break, bool "fade" plays Fade.
+        static GameObject Shield()
+        {
+            var go = new GameObject("Sheild");
+            Sprite(go, "Sheild", 192, 192, MaterialRef.Protection_Cast_Particle, 6);
+            var c = new RuntimeAnimatorController { name = "Sheild" };
+            var idle = c.AddState("Shield", 1f, true, null);
+            idle.When("broken", true, "Break");
+            idle.When("fade", true, "Fade");
+            c.AddState("Break", 0.4f, false, "Break");
+            c.AddState("Fade", 0.5f, false, "Fade");
+            go.AddComponent<Animator>().runtimeAnimatorController = c;
+            return go;
+        }
+
+        // Naudiz: a snake that slides a tile and, on the "Chomp" trigger, bites (the Chomp clip's event calls Chomp).
+        static GameObject DrainSnake()
+        {
+            var go = new GameObject("DrainSnake");
+            Sprite(go, "DrainSnake", 128, 64, MaterialRef.Drain_Cast_Particle, 5);
+            Trigger(go, new Vector2(0.6f, 0.6f));
+            go.AddComponent<AudioSource>();
+            var c = new RuntimeAnimatorController { name = "DrainSnake" };
+            c.AddState("Slither", 0.5f, true, null).On("Chomp", "Chomp");
+            c.AddState("Chomp", 0.5f, false, "Chomp").Event(0.25f, "Chomp");
+            go.AddComponent<Animator>().runtimeAnimatorController = c;
+            go.AddComponent<DrainSnake>();
+            return go;
+        }
+
+        // Hagalaz: the fissure that dissolves in and hits three boxes round the player (OverlapBoxAll, no collider).
+        static GameObject DestructionBlast()
+        {
+            var go = new GameObject("DestructionBlast");
+            Sprite(go, "DestructionBlast", 704, 704, MaterialRef.Destruction_Rune_Material, 1);
+            go.AddComponent<AudioSource>();
+            go.AddComponent<DestructionBlastScript>();
+            go.AddComponent<AttackRuneAutoDestroy>();
+            return go;
+        }
+
+        static void Sprite(GameObject go, string name, int w, int h, MaterialRef mat, int order)
+        {
+            var sr = go.AddComponent<SpriteRenderer>();
+            sr.sprite = ArtAssets.Blank(name, w, h);
+            sr.material = ArtAssets.Mat(mat);
+            sr.sortingOrder = order;
+        }
+
+        // A trigger box with a kinematic body, so it meets tiles (lava) that have no body of their own.
+        static void Trigger(GameObject go, Vector2 size)
+        {
+            var box = go.AddComponent<BoxCollider2D>();
+            box.size = size; box.isTrigger = true;
+            go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        }
+    }
+}

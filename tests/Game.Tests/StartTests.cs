@@ -1,0 +1,87 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// J1-J4, J22, J23: the game starts and its scenes load through GameManager.OnSceneLoaded.
+public class StartTests {
+    [Fact]
+    public void MenuMakesTheManagersPlaysItsMusicAndShowsTheMainMenu() {
+        Play.Start();
+        var manager = GameObject.Find("Manager");
+        Assert.NotNull(manager.GetComponent<UIManager>());
+        Assert.NotNull(manager.GetComponent<ArtManager>());
+        Assert.NotNull(manager.GetComponent<SoundManager>());
+        Assert.NotNull(manager.GetComponent<EnvironmentManager>());
+        var music = Play.Source("BGMSource");
+        Assert.Equal("FireLevel", music.clip.name);
+        Assert.True(music.isPlaying);
+        var buttons = Play.Screen(ScreenPrefab.MainMenu).GetComponentsInChildren<Button>().Select(b => b.name);
+        Assert.Equal(new[] { "Instruction", "Quit", "Start" }, buttons.OrderBy(n => n));
+    }
+
+    [Fact]
+    public void InstructionsOpenAndGoBackOrStart() {
+        Play.Start();
+        Play.Type("click Instruction");
+        Assert.Equal("Instructions", Play.Scene);
+        Assert.NotNull(Play.Screen(ScreenPrefab.InstructionMenu));
+        Play.Type("click Back");
+        Assert.Equal("Menu", Play.Scene);
+        Assert.NotNull(Play.Screen(ScreenPrefab.MainMenu));
+        Play.Type("click Instruction", "click Start");
+        Assert.Equal("Main", Play.Scene);
+    }
+
+    [Fact]
+    public void QuitFromTheMenuEndsTheProgram() {
+        Play.Start();
+        Assert.False(Application.QuitRequested);
+        Play.Type("click Quit");
+        Assert.True(Application.QuitRequested);
+    }
+
+    [Fact]
+    public void MainLoadsTheLevelPickupsGatesAndOpeningJournal() {
+        Play.Start();
+        Play.Type("click Start");
+        Assert.Equal("Main", Play.Scene);
+        var gm = GameManager.Instance;
+        Assert.Equal(84, gm.MapGrid.GetLength(1));
+        Assert.Contains(Engine.Live<ValueTracker>(), v => v.myValue == 1);
+        Assert.NotEmpty(Engine.Live<LavaScript>());
+        Assert.Equal(5, Engine.Live<RunePickup>().Count());
+        Assert.NotEmpty(Engine.Live<TutorialGate>());
+        Assert.All(Engine.Live<Enemy>(), e => Assert.NotNull(e.HealthBar));
+        Assert.Equal(5, Engine.Live<Enemy>().Count());
+        Assert.Equal(JournalPage.Opening, Play.Screen(ScreenPrefab.Journal).GetComponent<Journal>().CurrentPage);
+        Assert.NotNull(Engine.Live<IntroCutScene>().SingleOrDefault());
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal("FireLevelAmbient", Play.Source("BGMSource").clip.name);
+        Assert.True(Play.Source("LoopingAmbientSource").isPlaying);
+    }
+
+    [Fact]
+    public void GameOverOffersTryAgainAndQuit() {
+        Play.Start("GameOver");
+        Assert.NotNull(Play.Screen(ScreenPrefab.FadeScreen));
+        Assert.NotNull(Play.Screen(ScreenPrefab.GameOver));
+        Play.Type("click TryAgain");
+        Assert.Equal("Main", Play.Scene);
+        Play.Type("scene GameOver", "click Quit");
+        Assert.Equal("Menu", Play.Scene);
+        Assert.False(Application.QuitRequested);
+    }
+
+    [Fact]
+    public void GeyserInsanityLoadsTheLevelWithAnIsazPickup() {
+        Play.Start();
+        Play.Type("scene Geyser_Insanity");
+        Assert.Equal("Geyser_Insanity", Play.Scene);
+        var pickup = Engine.Live<RunePickup>().Single();
+        Assert.IsType<IsazPickup>(pickup);
+        Assert.Equal((30, 30), Play.Tile(pickup));
+        Assert.NotNull(Play.Screen(ScreenPrefab.Journal));
+        Assert.NotNull(Engine.Live<IntroCutScene>().SingleOrDefault());
+    }
+}
