@@ -9,6 +9,7 @@ public class HealthBar : MonoBehaviour  {
     private Slider healthSlider;
     public GameObject healthFill;
     private Color fillColor;
+    private bool visible = true;
 
     public Transform Owner { get; set; }
     public float CurrentHealth{ get { return healthSlider.value; } }
@@ -42,6 +43,7 @@ public class HealthBar : MonoBehaviour  {
     //This function will make everything else (excluding canvas) with the super
     //class visible or not depending on the value passed in of "on"
     public void Visible(bool on) {
+        visible = on;
         if(on == true) {
             healthSlider.GetComponent<CanvasGroup>().alpha = 1;
         } 
@@ -72,7 +74,7 @@ public class HealthBar : MonoBehaviour  {
                 return;
             }
             else {
-                GetComponent<CanvasGroup>().alpha = 1;
+                GetComponent<CanvasGroup>().alpha = visible ? 1 : 0;
             }
         }
         SetLocation();

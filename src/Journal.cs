@@ -244,8 +244,7 @@ public class Journal : MonoBehaviour
         currentPageName = JournalPage.Destruction;
         currentPage.sprite = Resources.Load<Sprite>("Art/UI/Journal/JournalDestructionRune");
 
-        // Before the ending, the left Opening tab stays enabled so the player can go back; after
-        // the ending it is disabled here, unlike the later pages, which keep it.
+        // The left Opening tab stays enabled so the player can go back.
         if (UIManager.Instance.EndingReached == false)
         {
             //                          OR     DR     PR     IR     DrR    FR     WR     DrR    GR     CR     CloR  OL     DL     PL     IL     DL     FL     WL     DL     GL     CL     CloL
@@ -254,7 +253,7 @@ public class Journal : MonoBehaviour
         else
         {
             //                          OR     DR     PR     IR     DrR    FR     WR     DrR    GR     CR     CloR  OL     DL     PL     IL     DL     FL     WL     DL     GL     CL     CloL
-            ButtonSwap(false, true, true, true, true, true, true, true, true, true, true, false, false, false, false, false, false, false, false, false, false, false);
+            ButtonSwap(false, true, true, true, true, true, true, true, true, true, true, true, false, false, false, false, false, false, false, false, false, false);
         }
     }
 

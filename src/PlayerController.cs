@@ -242,7 +242,7 @@ public class PlayerController : MonoBehaviour
         if (Input.GetAxis("Mouse ScrollWheel") > 0f)
         {
             runeIndex++;
-            if (runeIndex > RuneKeys.Count())
+            if (runeIndex >= RuneKeys.Count())
             {
                 runeIndex = 0;
             }
@@ -253,12 +253,11 @@ public class PlayerController : MonoBehaviour
             runeIndex--;
             if (runeIndex < 0)
             {
-                runeIndex = RuneKeys.Count();
+                runeIndex = RuneKeys.Count() - 1;
             }
         }
 
-        // The selection flags are rebuilt every tick from runeIndex. Any index outside 0..4 leaves
-        // the flags as they were.
+        // The selection flags are rebuilt every tick from runeIndex.
         SelectedRune();
 
         if (Input.GetKeyDown(KeyCode.Alpha1) || (Input.GetMouseButton(1) && isFireRuneSelected) && !isCastingStarted && !IsCasting && !playerScript.IsDead)

@@ -186,6 +186,10 @@ public class UIManager : MonoBehaviour
 
     public void ChangeRune(RuneType type)
     {
+        // The HUD's rune icons are in RuneType order, as their sprites are.
+        ActiveRune rune = HUD.GetComponentsInChildren<ActiveRune>()[(int)type];
+        rune.ActiveType = type;
+        rune.IsActive = true;
     }
 
     #endregion
@@ -450,6 +454,13 @@ public class UIManager : MonoBehaviour
     private void HUDInit()
     {
         HUD = ScreenInit(ScreenPrefab.HUD);
+
+        foreach (Button button in HUD.GetComponentsInChildren<Button>())
+        {
+            buttons.Add(button.name, button);
+            if (button.name == "UpArrow" || button.name == "DownArrow")
+                button.onClick.AddListener(() => OnArrowClick(button.name));
+        }
     }
 
     /// <summary>

@@ -75,7 +75,7 @@ namespace UnityEngine {
             foreach (var pair in map.ToList())
                 if (pair.Key is Component) Cloner.CopyFields(pair.Key, pair.Value, map);
             var rt = root.transform;
-            if (parent != null) rt.SetParent(parent, false);
+            if (parent != null) rt.Attach(parent);
             if (place.HasValue) { rt.position = place.Value.pos; rt.rotation = place.Value.rot; }
             if (!root.isAsset) Engine.Activate(root);
             return original is GameObject ? (T)(Object)root : (T)map[original];
@@ -102,7 +102,7 @@ namespace UnityEngine {
             }
             foreach (var child in st.children.ToList()) {
                 var cc = CloneTree(child.gameObject, map);
-                cc.transform.SetParent(go.transform, false);
+                cc.transform.Attach(go.transform);
             }
             return go;
         }

@@ -57,6 +57,8 @@ namespace UnityEngine {
             if (owner != null) Engine.Refresh(owner);
         }
         internal void Detach() { parentField?.children.Remove(this); parentField = null; }
+        // Reparents keeping local values and sending no messages: Instantiate wakes the copy once it is whole and placed.
+        internal void Attach(Transform newParent) { Detach(); parentField = newParent; newParent.children.Add(this); }
 
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }

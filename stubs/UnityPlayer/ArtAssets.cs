@@ -10,7 +10,6 @@ namespace UnityPlayer
 
         public static void Register()
         {
-            var wasAsset = Engine.AssetMode;
             Engine.AssetMode = true;
             foreach (SoundEffect s in Enum.GetValues(typeof(SoundEffect)))
                 Resources.Register(@"Sound\" + s, AudioClip.Create(s.ToString(), ClipLength(s)));
@@ -39,7 +38,7 @@ namespace UnityPlayer
             // Other UI art the screens use.
             foreach (var ui in new[] { "Button", "Panel", "Arrow", "HealthBarBack", "HealthBarFill", "HoverBox", "Black" })
                 Resources.Register(@"Art\UI\" + ui, Sprite.Create(ui, 128, 32));
-            Engine.AssetMode = wasAsset;
+            Engine.AssetMode = false;
         }
 
         // A tileset sprite by name (Cave_Tileset_<i> or Lava_<i>).

@@ -50,7 +50,7 @@ namespace UnityPlayer
                     break;
                 }
                 case "scroll": Input.SetAxis("Mouse ScrollWheel", Float(Arg(1))); Engine.RunFrame(); Input.SetAxis("Mouse ScrollWheel", 0); break;
-                case "click": Act(Find<Button>(Arg(1)), b => b.onClick.Invoke()); break;
+                case "click": Act(Find<Button>(Arg(1)), b => { if (b.IsInteractable()) b.onClick.Invoke(); else Console.WriteLine($"error: {b.name} is not interactable"); }); break;
                 case "toggle": {
                     bool on = Arg(2) == "on" ? true : Arg(2) == "off" ? false : throw new FormatException("toggle takes on or off");
                     Act(Find<Toggle>(Arg(1)), t => t.isOn = on);

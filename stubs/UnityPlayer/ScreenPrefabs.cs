@@ -10,11 +10,10 @@ namespace UnityPlayer
     {
         public static void Register()
         {
-            var wasAsset = Engine.AssetMode;
             Engine.AssetMode = true;
             foreach (ScreenPrefab s in Enum.GetValues(typeof(ScreenPrefab)))
                 Resources.Register(@"Prefabs\Screens\" + s, Build(s));
-            Engine.AssetMode = wasAsset;
+            Engine.AssetMode = false;
         }
 
         static GameObject Build(ScreenPrefab s)
@@ -24,7 +23,7 @@ namespace UnityPlayer
                 case ScreenPrefab.MainMenu:
                 {
                     var root = Root("MainMenu", typeof(MainMenu));
-                    Label("Title", root, "Runes of the Fire Realm");
+                    Label("Title", root, "Main Menu");
                     Btn("Start", root, "Start"); Btn("Instruction", root, "Instructions"); Btn("Quit", root, "Quit");
                     return root;
                 }
@@ -117,7 +116,7 @@ namespace UnityPlayer
                 {
                     var root = Root("IntroCutScene", typeof(AudioSource));
                     root.GetComponent<CanvasGroup>().alpha = 0;
-                    var text = Label("IntroText", root, "Long ago the fire giants of Muspelheim stole the five runes. Find them, learn them from your journal, and end Surtr's forge.");
+                    var text = Label("IntroText", root, "(intro narration) Find the five runes; read about each in your journal.");
                     var button = Btn("Continue", root, "Continue");
                     var intro = root.AddComponent<IntroCutScene>();
                     Set(intro, "introTextPage", text);
@@ -133,7 +132,7 @@ namespace UnityPlayer
                 {
                     var root = Root("OutroCutScene", typeof(AudioSource), typeof(OutroCutScene));
                     root.GetComponent<CanvasGroup>().alpha = 0;
-                    Label("OutroText", root, "The forge is silent and the runes are yours. Press Escape to go on.");
+                    Label("OutroText", root, "(outro narration) Press Escape to go on.");
                     return root;
                 }
                 default: throw new ArgumentOutOfRangeException(nameof(s), s, "no screen prefab");
@@ -155,14 +154,16 @@ namespace UnityPlayer
             return root;
         }
 
-        // The HUD: the rune frame (its image shows the equipped rune) with an icon per rune that shows its cooldown,
+        // The HUD: the rune frame (its image shows the equipped rune) with an icon per rune that shows its cooldown
+        // (ActiveRune reads it by the icon's name; the icons are in RuneType order, as UIManager.ChangeRune picks them),
         // the arrows that shift the equipped rune, and a journal button.
         static GameObject Hud()
         {
             var root = UI("HUD", null, typeof(CanvasGroup));
             var frame = Img("ActiveRune", root, "Panel", Color.white).gameObject;
-            foreach (var rune in new[] { "Fire", "Protection", "Destruction", "Leech", "Ice" })
-                Img(rune, frame, null, Color.white).gameObject.AddComponent<ActiveRune>();
+            var icons = new[] { "Destruction", "Ice", "Protection", "Fire", "Leech" };
+            foreach (RuneType r in Enum.GetValues(typeof(RuneType)))
+                Img(icons[(int)r], frame, $@"Runes\Rune{(int)r}_{r}", Color.white).gameObject.AddComponent<ActiveRune>();
             Btn("UpArrow", root, "^");
             Btn("DownArrow", root, "v");
             Btn("JournalButton", root, "Journal").gameObject.AddComponent<JournalButton>();

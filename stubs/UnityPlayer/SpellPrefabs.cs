@@ -7,7 +7,6 @@ namespace UnityPlayer
     {
         public static void Register()
         {
-            var wasAsset = Engine.AssetMode;
             Engine.AssetMode = true;
             Resources.Register("Prefabs/Spells/FrozenEffect", FrozenEffect());
             Resources.Register("Prefabs/Spells/IceBlast", IceBlast());
@@ -15,7 +14,7 @@ namespace UnityPlayer
             Resources.Register("Prefabs/Spells/Sheild", Shield());
             Resources.Register("Prefabs/Spells/DrainSnake", DrainSnake());
             Resources.Register("Prefabs/Spells/DestructionBlast", DestructionBlast());
-            Engine.AssetMode = wasAsset;
+            Engine.AssetMode = false;
         }
 
         // The curve a ground tile's FreezeTileAnimScr plays over its 12 s: ice spreads in, holds, and melts.
