@@ -67,6 +67,10 @@ public class Player : Entity
 
             playerController.isFlinching = true;
         }
+        else if (blockAttack && amount < 0)
+        {
+            blockAttack = false;
+        }
     }
 
     #region Methods
