@@ -537,6 +537,7 @@ public class AIStateMachine : MonoBehaviour
                 {
                     // Stop movement
                     StopAllCoroutines();
+                    isMoving = false;
 
                     // Clear
                     myPath.Clear();
@@ -1174,6 +1175,7 @@ public class AIStateMachine : MonoBehaviour
 
         // Resume idle
         animator.speed = 1;
+        isCoroutineRunning = false;
         // Restores whatever state the enemy had before recoil. If ChangeState ran during the wait,
         // previousState has been updated to that.
         ChangeState(previousState);

@@ -77,7 +77,7 @@ public class Boss_Controller : MonoBehaviour
                 // the next wave starts.
                 if (livingEnemyList.Count == 0 && !isWaveClear)
                 {
-                    StopCoroutine(WaveTimer());
+                    StopAllCoroutines();
                     waveIndex++;
                     StartCoroutine(WaveTimer());
                 }

@@ -59,6 +59,9 @@ public class Draugr : Enemy
 
         // Play damage sound
         SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.DraugrMeleeDamage }, 0.2f, Audio);
+
+        // Flinch
+        FSM.Recoil(causeRecoil);
     }
 
     /// <summary>

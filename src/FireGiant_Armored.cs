@@ -43,7 +43,7 @@ public class FireGiant_Armored : Enemy
 
     public override void ChangeHealth(float amount, bool causeRecoil)
     {
-        amount = DetermineChangeAmount(amount);
+        amount = DetermineChangeAmount((int)(amount / 2));
         // While the game is paused nothing is applied, but DetermineChangeAmount has already run
         // by this point.
         if (Time.timeScale == 0)
@@ -51,11 +51,12 @@ public class FireGiant_Armored : Enemy
             return;
         }
 
-        // Health changes are halved and truncated to an int: -15 becomes -7, and a change of -1
-        // becomes 0.
-        this.HealthBar.ChangeHealth((int)(amount / 2));
+        // Health changes are halved and truncated to an int before the clamp above: -15 becomes -7,
+        // and a change of -1 becomes 0.
+        this.HealthBar.ChangeHealth(amount);
         StartCoroutine(Flash());
         PlayGiantHurtSFX();
+        FSM.Recoil(causeRecoil);
     }
 
     public void PlayAttackSound()

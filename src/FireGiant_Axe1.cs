@@ -40,6 +40,7 @@ public class FireGiant_Axe1 : Enemy
         }
 
         HealthBar.ChangeHealth(amount);
+        FSM.Recoil(causeRecoil);
         
     }
 

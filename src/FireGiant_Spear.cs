@@ -50,6 +50,7 @@ public class FireGiant_Spear : Enemy
             HealthBar.ChangeHealth(amount);
             StartCoroutine(Flash());
             PlayGiantHurtSFX();
+            FSM.Recoil(willRecoil);
         }
     }
 

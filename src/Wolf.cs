@@ -31,6 +31,7 @@ public class Wolf : Enemy
         HealthBar.ChangeHealth(amount);
         StartCoroutine(Flash());
         PlayWolfHurtSFX();
+        fsm.Recoil(hasRecoil);
     }
 
     public override void Attack(Entity target, float damage)

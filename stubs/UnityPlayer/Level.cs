@@ -21,6 +21,7 @@ namespace UnityPlayer
             new Entry('.', Color.white, 21, @"Prefabs\Tiles\Ground"),
             new Entry(':', Color.white, 21, @"Prefabs\Tiles\Ground"),          // ground that is also a meteor zone
             new Entry('~', new Color(1, 0.3f, 0, 1), 11, @"Prefabs\Environment\Lava"),
+            new Entry(';', new Color(1, 0.3f, 0, 1), 11, @"Prefabs\Environment\Lava"),   // lava that is also a meteor zone
             new Entry('g', new Color(1, 0.6f, 0, 1), 22, @"Prefabs\Environment\Lava_Geyser_Bottom"),
             new Entry('r', new Color(0.5f, 0.4f, 0.3f, 1), 2, @"Prefabs\Environment\Rock"),
             new Entry('p', new Color(0.6f, 0.3f, 0.1f, 1), 3, @"Prefabs\Environment\Props\WeaponRack_prop"),
@@ -64,7 +65,7 @@ namespace UnityPlayer
             for (int y = 0; y < Size; y++)
                 for (int x = 0; x < Size; x++) {
                     Map.SetPixel(x, y, EntryOf(At(x, y)).Color);
-                    MeteorZones.SetPixel(x, y, At(x, y) == ':' ? Color.white : Color.clear);
+                    MeteorZones.SetPixel(x, y, At(x, y) == ':' || At(x, y) == ';' ? Color.white : Color.clear);
                 }
         }
 
