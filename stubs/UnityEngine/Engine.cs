@@ -18,31 +18,52 @@ namespace UnityEngine {
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Component> components = new List<Component>();
+        // the live components by the type asked for, in creation order, kept from the first time a type is asked for
+        static readonly Dictionary<Type, List<Component>> byKind = new Dictionary<Type, List<Component>>();
+        // the scripts that have each per-frame message
+        static readonly Dictionary<string, List<MonoBehaviour>> listeners = new[] { "FixedUpdate", "Update", "LateUpdate" }
+            .ToDictionary(m => m, m => new List<MonoBehaviour>());
+        static readonly List<MonoBehaviour> unstarted = new List<MonoBehaviour>();
+        internal static readonly List<Coroutine> running = new List<Coroutine>();
         static readonly List<(Object obj, float due)> destroyQueue = new List<(Object, float)>();
-        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<string, Dictionary<Type, MethodInfo>> methods = new Dictionary<string, Dictionary<Type, MethodInfo>>();
         internal static string pendingScene;
         internal static bool inFixedStep;
         static float fixedTime;
 
         internal static void Register(GameObject go) { if (!go.isAsset) objects.Add(go); }
-        internal static void RegisterComponent(Component c) { if (!c.gameObject.isAsset) components.Add(c); }
+        internal static void RegisterComponent(Component c) {
+            if (c.gameObject.isAsset) return;
+            components.Add(c);
+            foreach (var kind in byKind)
+                if (kind.Key.IsInstanceOfType(c)) kind.Value.Add(c);
+            if (!(c is MonoBehaviour mb)) return;
+            unstarted.Add(mb);
+            foreach (var l in listeners)
+                if (Method(mb.GetType(), l.Key) != null) l.Value.Add(mb);
+        }
+        static List<Component> Kind(Type type) {
+            if (!byKind.TryGetValue(type, out var list)) byKind[type] = list = components.Where(type.IsInstanceOfType).ToList();
+            return list;
+        }
         internal static IEnumerable<GameObject> Objects() { return objects.Where(g => !g.destroyed).ToList(); }
 
         /// Every component of type T on a live scene object, in creation order (a snapshot).
         internal static IEnumerable<T> Live<T>() {
             var found = new List<T>();
-            foreach (var c in components)
-                if (c is T t && !c.destroyed && c.gameObject.IsLive) found.Add(t);
+            foreach (var c in Kind(typeof(T)))
+                if (!c.destroyed && c.gameObject.IsLive) found.Add((T)(object)c);
             return found;
         }
 
         static MethodInfo Method(Type type, string name) {
-            if (methods.TryGetValue((type, name), out var m)) return m;
+            if (!methods.TryGetValue(name, out var table)) methods[name] = table = new Dictionary<Type, MethodInfo>();
+            if (table.TryGetValue(type, out var m)) return m;
             for (var t = type; t != null && t != typeof(MonoBehaviour) && m == null; t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .Where(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethod)
                     .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
-            return methods[(type, name)] = m;
+            return table[type] = m;
         }
 
         internal static void ReportException(Exception e) {
@@ -113,33 +134,38 @@ namespace UnityEngine {
             c.destroyed = true;
         }
 
-        static void ProcessDestroys(bool delayed) {
+        static void ProcessDestroys() {
             if (destroyQueue.Count == 0) return;
-            var due = destroyQueue.Where(d => delayed ? d.due <= Time.time : d.due <= Time.time).ToList();
-            destroyQueue.RemoveAll(d => due.Contains(d));
+            var due = destroyQueue.Where(d => d.due <= Time.time).ToList();
+            if (due.Count == 0) return;
+            destroyQueue.RemoveAll(d => d.due <= Time.time);
             foreach (var d in due) DestroyNow(d.obj);
             Compact();
         }
         static void Compact() {
             objects.RemoveAll(g => g.destroyed);
             components.RemoveAll(c => c.destroyed);
+            foreach (var list in byKind.Values) list.RemoveAll(c => c.destroyed);
+            foreach (var list in listeners.Values) list.RemoveAll(c => c.destroyed);
         }
 
+        // Calls the message on every enabled, started script of a live object that has it.
         static void Each(string message) {
-            foreach (var mb in Live<MonoBehaviour>())
+            foreach (var mb in listeners[message].ToArray())
                 if (mb.enabled && mb.started && !mb.destroyed && mb.gameObject.IsLive) Call(mb, message);
         }
         static void RunStarts() {
-            foreach (var mb in Live<MonoBehaviour>())
+            foreach (var mb in unstarted.ToArray())
                 if (!mb.started && mb.awoken && mb.enabled && !mb.destroyed && mb.gameObject.IsLive) {
                     mb.started = true;
                     Call(mb, "Start");
                 }
+            unstarted.RemoveAll(mb => mb.started || mb.destroyed);
         }
         static void RunCoroutines() {
-            foreach (var mb in Live<MonoBehaviour>())
-                foreach (var co in mb.coroutines.ToList())
-                    if (co.Ready()) co.Step();
+            running.RemoveAll(co => co.done);
+            foreach (var co in running.ToArray())
+                if (co.Ready()) co.Step();
         }
 
         static void LoadPendingScene() {
@@ -169,21 +195,20 @@ namespace UnityEngine {
                 Each("FixedUpdate");
                 Physics2D.Simulate(Time.fixedDeltaTime);
                 inFixedStep = false;
-                ProcessDestroys(false);
+                ProcessDestroys();
             }
             RunStarts();
             Each("Update");
-            ProcessDestroys(false);
+            ProcessDestroys();
             RunCoroutines();
             Animator.UpdateAll(Time.deltaTime);
             ParticleSystem.UpdateAll(Time.deltaTime);
             Each("LateUpdate");
-            ProcessDestroys(false);
+            ProcessDestroys();
             Renderer.UpdateVisibility();
             AudioSource.UpdateAll(Time.unscaledDeltaTime);
-            foreach (var mb in Live<MonoBehaviour>())
-                foreach (var co in mb.coroutines.ToList()) co.ResumeAtEndOfFrame();
-            ProcessDestroys(true);
+            foreach (var co in running.ToArray()) co.ResumeAtEndOfFrame();
+            ProcessDestroys();
             Input.EndFrame();
         }
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) RunFrame(); }

@@ -11,6 +11,7 @@ namespace UnityEngine {
         public Coroutine StartCoroutine(IEnumerator routine) {
             var co = new Coroutine(this, routine);
             coroutines.Add(co);
+            Engine.running.Add(co);
             co.Step();
             return co;
         }
