@@ -77,7 +77,7 @@ namespace UnityPlayer
 
         static void Body(GameObject go, int w, int h, float box, bool trigger)
         {
-            Kit.Render(go, Kit.Blank(go.name, w, h), 5);
+            Kit.Render(go, ArtAssets.Blank(go.name, w, h), 5);
             go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
             Kit.Box(go, box, box, trigger);
         }
@@ -96,7 +96,7 @@ namespace UnityPlayer
         static GameObject SpearProjectile()
         {
             var go = new GameObject("Spear_Projectile");
-            Kit.Render(go, Kit.Blank("Spear_Projectile", 32, 192), 6);
+            Kit.Render(go, ArtAssets.Blank("Spear_Projectile", 32, 192), 6);
             go.AddComponent<Rigidbody2D>().gravityScale = 0;
             Kit.Box(go, 0.2f, 1.2f, true);
             var tip = new GameObject("Tip");

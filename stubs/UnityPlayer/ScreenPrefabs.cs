@@ -1,6 +1,5 @@
 // Stand-in for the editor's screen prefabs (Prefabs\Screens): menus, HUD, journal, bars, cut scenes, as the inspector built them.
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -119,12 +118,12 @@ namespace UnityPlayer
                     var text = Label("IntroText", root, "(intro narration) Find the five runes; read about each in your journal.");
                     var button = Btn("Continue", root, "Continue");
                     var intro = root.AddComponent<IntroCutScene>();
-                    Set(intro, "introTextPage", text);
-                    Set(intro, "times", new[] { 2f, 2f, 2f });
-                    Set(intro, "stops", new[] { 40, 90, int.MaxValue });
-                    Set(intro, "continueButton", button);
-                    Set(intro, "fadeSpeedMultiplier", 0.25f);
-                    Set(intro, "fadeInTextAmount", 1);
+                    Kit.Set(intro, "introTextPage", text);
+                    Kit.Set(intro, "times", new[] { 2f, 2f, 2f });
+                    Kit.Set(intro, "stops", new[] { 40, 90, int.MaxValue });
+                    Kit.Set(intro, "continueButton", button);
+                    Kit.Set(intro, "fadeSpeedMultiplier", 0.25f);
+                    Kit.Set(intro, "fadeInTextAmount", 1);
                     button.onClick.AddPersistentListener(intro, "ContinueButton");   // the inspector's listener
                     return root;
                 }
@@ -233,17 +232,6 @@ namespace UnityPlayer
             Img("Handle", s.gameObject, "Button", Color.white);
             Label("Label", s.gameObject, label);
             return s;
-        }
-
-        // Sets a serialized field (public or private) as the inspector would.
-        internal static void Set(object target, string field, object value)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }

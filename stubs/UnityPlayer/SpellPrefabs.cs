@@ -40,8 +40,8 @@ namespace UnityPlayer
             Trigger(go, new Vector2(2.8f, 2.8f));
             go.AddComponent<AudioSource>();
             var ice = go.AddComponent<IceBlastScript>();
-            ScreenPrefabs.Set(ice, "frozenGeyserMaterial", ArtAssets.Mat(MaterialRef.Lava_Geyser_mat));
-            ScreenPrefabs.Set(ice, "frozenEntityMaterial", ArtAssets.Mat(MaterialRef.Enemy_Frozen_mat));
+            Kit.Set(ice, "frozenGeyserMaterial", ArtAssets.Mat(MaterialRef.Lava_Geyser_mat));
+            Kit.Set(ice, "frozenEntityMaterial", ArtAssets.Mat(MaterialRef.Enemy_Frozen_mat));
             return go;
         }
 
