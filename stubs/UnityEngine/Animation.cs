@@ -100,7 +100,6 @@ namespace UnityEngine {
         public void SetTrigger(string name) { triggers.Add(name); }
         public void ResetTrigger(string name) { triggers.Remove(name); }
         public float GetFloat(string name) { return floats.TryGetValue(name, out var v) ? v : 0f; }
-        public int GetInteger(string name) { return ints.TryGetValue(name, out var v) ? v : 0; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
 
         /// Enters the state at time 0 (restarting it when it is the current one).

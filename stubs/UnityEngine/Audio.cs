@@ -57,7 +57,6 @@ namespace UnityEngine {
             if (playing) { playing = false; sounding.Remove(this); }
         }
         public void Pause() { if (playing) paused = true; }
-        public void UnPause() { paused = false; }
 
         /// Moves playing sources on by dt * pitch (unscaled time; nothing while AudioListener.pause). A clip that
         /// ends stops, or starts again when looping. A source that left the scene stops.

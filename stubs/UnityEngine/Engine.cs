@@ -107,7 +107,6 @@ namespace UnityEngine {
             }
             foreach (var child in go.transform.children.ToList()) Refresh(child.gameObject);
         }
-        internal static void Activate(GameObject root) { Refresh(root); }
 
         internal static void QueueDestroy(Object obj, float due) { destroyQueue.Add((obj, due)); }
 
@@ -186,7 +185,6 @@ namespace UnityEngine {
             Time.realtimeSinceStartup += FrameTime;
             Time.frameDelta = FrameTime * Time.timeScale;
             Time.time += Time.frameDelta;
-            Input.BeginFrame();
             if (pendingScene != null) LoadPendingScene();
             RunStarts();
             while (Time.fixedDeltaTime > 0 && Time.timeScale > 0 && fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f) {

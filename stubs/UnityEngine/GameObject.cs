@@ -12,12 +12,12 @@ namespace UnityEngine {
 
         public GameObject() : this("New Game Object") { }
         // A UI object is made as in Unity: new GameObject(name, typeof(RectTransform)).
-        public GameObject(string name, params Type[] components) : this(name, components != null && components.Contains(typeof(RectTransform)), false) {
+        public GameObject(string name, params Type[] components) : this(name, components != null && components.Contains(typeof(RectTransform))) {
             if (components == null) return;
             foreach (var t in components)
                 if (t != null && !typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
         }
-        internal GameObject(string name, bool rect, bool clone) {
+        internal GameObject(string name, bool rect) {
             this.name = name;
             isAsset = Engine.AssetMode;
             transformField = rect ? new RectTransform() : new Transform();

@@ -48,27 +48,22 @@ namespace UnityEngine {
         }
 
         public static T Instantiate<T>(T original) where T : Object {
-            return Clone(original, null, null, false);
+            return Clone(original, null, null);
         }
         public static T Instantiate<T>(T original, Transform parent) where T : Object {
-            return Clone(original, parent, null, false);
+            return Clone(original, parent, null);
         }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
-            return Clone(original, null, (position, rotation), true);
+            return Clone(original, null, (position, rotation));
         }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object {
-            return Clone(original, parent, (position, rotation), true);
+            return Clone(original, parent, (position, rotation));
         }
 
-        static T Clone<T>(T original, Transform parent, (Vector3 pos, Quaternion rot)? place, bool worldSpace) where T : Object {
+        // The scripts instantiate prefabs, which are GameObjects.
+        static T Clone<T>(T original, Transform parent, (Vector3 pos, Quaternion rot)? place) where T : Object {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            var sourceGo = original as GameObject ?? (original as Component)?.gameObject;
-            if (sourceGo == null) {
-                var copy = (Object)Activator.CreateInstance(original.GetType());
-                Cloner.CopyFields(original, copy, new Dictionary<Object, Object>());
-                copy.name = original.name + "(Clone)";
-                return (T)copy;
-            }
+            var sourceGo = (GameObject)(Object)original;
             var map = new Dictionary<Object, Object>();
             var root = Cloner.CloneTree(sourceGo, map);
             root.name = sourceGo.name + "(Clone)";
@@ -77,15 +72,15 @@ namespace UnityEngine {
             var rt = root.transform;
             if (parent != null) rt.Attach(parent);
             if (place.HasValue) { rt.position = place.Value.pos; rt.rotation = place.Value.rot; }
-            if (!root.isAsset) Engine.Activate(root);
-            return original is GameObject ? (T)(Object)root : (T)map[original];
+            if (!root.isAsset) Engine.Refresh(root);
+            return (T)(Object)root;
         }
     }
 
     /// Copies a hierarchy the way Unity instantiates a prefab: new components, then their serialized fields.
     static class Cloner {
         internal static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map) {
-            var go = new GameObject(source.name, source.transform is RectTransform, true);
+            var go = new GameObject(source.name, source.transform is RectTransform);
             go.tag = source.tag;
             go.layer = source.layer;
             go.isStatic = source.isStatic;

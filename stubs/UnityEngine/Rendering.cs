@@ -168,7 +168,6 @@ namespace UnityEngine {
         Shader shaderField;
         Color colorField = Color.white;
         Dictionary<int, float> floats;
-        Dictionary<int, Vector4> vectors;
         internal Renderer owner;   // the renderer whose `material` get made this copy
 
         public Material(Shader shader) { shaderField = shader; }
@@ -177,7 +176,6 @@ namespace UnityEngine {
             shaderField = source.shaderField;
             colorField = source.colorField;
             if (source.floats != null) floats = new Dictionary<int, float>(source.floats);
-            if (source.vectors != null) vectors = new Dictionary<int, Vector4>(source.vectors);
         }
 
         public Shader shader { get { return shaderField; } set { shaderField = value; } }
@@ -188,10 +186,6 @@ namespace UnityEngine {
         public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
         public float GetFloat(int nameID) { return floats != null && floats.TryGetValue(nameID, out var v) ? v : 0f; }
 
-        public void SetVector(string name, Vector4 value) { SetVector(Shader.PropertyToID(name), value); }
-        public void SetVector(int nameID, Vector4 value) { (vectors ?? (vectors = new Dictionary<int, Vector4>()))[nameID] = value; }
-        public Vector4 GetVector(string name) { return GetVector(Shader.PropertyToID(name)); }
-        public Vector4 GetVector(int nameID) { return vectors != null && vectors.TryGetValue(nameID, out var v) ? v : Vector4.zero; }
     }
 
     /// A texture in memory; GetPixel wraps coordinates outside it (Unity's default Repeat mode).

@@ -44,7 +44,6 @@ namespace UnityEngine {
         public static void SetMousePosition(Vector3 screenPosition) { mousePosition = screenPosition; }
         public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
-        internal static void BeginFrame() { }
         internal static void EndFrame() { heldBefore.Clear(); heldBefore.UnionWith(held); }
         internal static void Reset() {
             held.Clear(); heldBefore.Clear(); axes.Clear();

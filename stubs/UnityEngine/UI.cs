@@ -72,8 +72,6 @@ namespace UnityEngine.Events
         private UnityAction calls;   // runtime listeners: not serialized, so not copied by Instantiate
 
         public void AddListener(UnityAction call) => calls += call;
-        public void RemoveListener(UnityAction call) => calls -= call;
-        public void RemoveAllListeners() => calls = null;
 
         public void Invoke()
         {
@@ -89,8 +87,6 @@ namespace UnityEngine.Events
 
         private protected override System.Type ArgType => typeof(T0);
         public void AddListener(UnityAction<T0> call) => calls += call;
-        public void RemoveListener(UnityAction<T0> call) => calls -= call;
-        public void RemoveAllListeners() => calls = null;
 
         public void Invoke(T0 arg0)
         {
@@ -118,11 +114,9 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Alpha = 1;
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private bool m_BlocksRaycasts = true;
 
         public float alpha { get => m_Alpha; set => m_Alpha = value < 0 ? 0 : value > 1 ? 1 : value; }
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
     }
 }
 

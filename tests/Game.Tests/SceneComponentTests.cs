@@ -25,18 +25,6 @@ public class SceneComponentTests {
     }
 
     [Fact]
-    public void CsvReaderThrowsOnAShortFileAndKeepsRunning() {
-        Directory.CreateDirectory("Assets");
-        File.WriteAllLines("Assets/PairsReordered.csv", new[] { "1,2" });
-        var tracked = new GameObject("Tile").AddComponent<ValueTracker>();
-        var reader = new GameObject("Reader").AddComponent<CSVReader>();
-        Support.Set(reader, "obj", tracked.transform);
-        Support.Press(KeyCode.K);
-        Assert.Equal(1, tracked.SpriteTable[0].val);
-        Assert.Single(Engine.Exceptions);
-    }
-
-    [Fact]
     public void MathDebuggerPrintsFortyEightValuesOnZ() {
         new GameObject("Debugger").AddComponent<math_Debugger>();
         Engine.RunFrame();

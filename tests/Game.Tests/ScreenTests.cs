@@ -106,6 +106,9 @@ public class ScreenTests {
         Assert.Equal("Isaz", box.transform.Find("Name").GetComponent<Text>().text);
         Play.Type("leave Ice", "wait 1");
         Assert.Equal(0f, box.GetComponent<CanvasGroup>().alpha);
+
+        Play.Type("scroll 1", "mouse 1 640 360");             // and from Ice forward to Fire
+        Assert.Equal(RuneType.Sowilo, Controller.EquippedRune.Type);
     }
 
     [Fact]
