@@ -25,7 +25,7 @@ namespace UnityPlayer
         static GameObject FrozenEffect()
         {
             var go = new GameObject("FrozenEffect");
-            Sprite(go, "FrozenEffect", 128, 128, MaterialRef.Ice_shards, 5);
+            Kit.Render(go, ArtAssets.Blank("FrozenEffect", 128, 128), 5, ArtAssets.Mat(MaterialRef.Ice_shards));
             var ps = go.AddComponent<ParticleSystem>();
             ps.duration = 6f; ps.loop = true; ps.startLifetime = 1f; ps.startSpeed = 0.5f;
             go.AddComponent<ParticleSystemRenderer>().material = ArtAssets.Mat(MaterialRef.Ice_Cast_Particle);
@@ -36,8 +36,9 @@ namespace UnityPlayer
         static GameObject IceBlast()
         {
             var go = new GameObject("IceBlast");
-            Sprite(go, "IceBlast", 384, 384, MaterialRef.Ice_shards, 4);
-            Trigger(go, new Vector2(2.8f, 2.8f));
+            Kit.Render(go, ArtAssets.Blank("IceBlast", 384, 384), 4, ArtAssets.Mat(MaterialRef.Ice_shards));
+            Kit.Box(go, 2.8f, 2.8f, true);
+            go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;   // so it meets tiles (lava) that have no body of their own
             go.AddComponent<AudioSource>();
             var ice = go.AddComponent<IceBlastScript>();
             Kit.Set(ice, "frozenGeyserMaterial", ArtAssets.Mat(MaterialRef.Lava_Geyser_mat));
@@ -49,8 +50,9 @@ namespace UnityPlayer
         static GameObject FireBlast()
         {
             var go = new GameObject("FireBlast");
-            Sprite(go, "FireBlast", 384, 128, MaterialRef.Fire_Particles, 4);
-            Trigger(go, new Vector2(1, 1));
+            Kit.Render(go, ArtAssets.Blank("FireBlast", 384, 128), 4, ArtAssets.Mat(MaterialRef.Fire_Particles));
+            Kit.Box(go, 1, 1, true);
+            go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;   // so it meets tiles (lava) that have no body of their own
             go.AddComponent<AudioSource>();
             var c = new RuntimeAnimatorController { name = "FireBlast" };
             c.AddState("Charge", 0.35f, true, null).When("casted", true, "Blast");
@@ -70,7 +72,7 @@ namespace UnityPlayer
         static GameObject Shield()
         {
             var go = new GameObject("Sheild");
-            Sprite(go, "Sheild", 192, 192, MaterialRef.Protection_Cast_Particle, 6);
+            Kit.Render(go, ArtAssets.Blank("Sheild", 192, 192), 6, ArtAssets.Mat(MaterialRef.Protection_Cast_Particle));
             var c = new RuntimeAnimatorController { name = "Sheild" };
             var idle = c.AddState("Shield", 1f, true, null);
             idle.When("broken", true, "Break");
@@ -85,8 +87,9 @@ namespace UnityPlayer
         static GameObject DrainSnake()
         {
             var go = new GameObject("DrainSnake");
-            Sprite(go, "DrainSnake", 128, 64, MaterialRef.Drain_Cast_Particle, 5);
-            Trigger(go, new Vector2(0.6f, 0.6f));
+            Kit.Render(go, ArtAssets.Blank("DrainSnake", 128, 64), 5, ArtAssets.Mat(MaterialRef.Drain_Cast_Particle));
+            Kit.Box(go, 0.6f, 0.6f, true);
+            go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;   // so it meets tiles (lava) that have no body of their own
             go.AddComponent<AudioSource>();
             var c = new RuntimeAnimatorController { name = "DrainSnake" };
             c.AddState("Slither", 0.5f, true, null).On("Chomp", "Chomp");
@@ -100,27 +103,11 @@ namespace UnityPlayer
         static GameObject DestructionBlast()
         {
             var go = new GameObject("DestructionBlast");
-            Sprite(go, "DestructionBlast", 704, 704, MaterialRef.Destruction_Rune_Material, 1);
+            Kit.Render(go, ArtAssets.Blank("DestructionBlast", 704, 704), 1, ArtAssets.Mat(MaterialRef.Destruction_Rune_Material));
             go.AddComponent<AudioSource>();
             go.AddComponent<DestructionBlastScript>();
             go.AddComponent<AttackRuneAutoDestroy>();
             return go;
-        }
-
-        static void Sprite(GameObject go, string name, int w, int h, MaterialRef mat, int order)
-        {
-            var sr = go.AddComponent<SpriteRenderer>();
-            sr.sprite = ArtAssets.Blank(name, w, h);
-            sr.material = ArtAssets.Mat(mat);
-            sr.sortingOrder = order;
-        }
-
-        // A trigger box with a kinematic body, so it meets tiles (lava) that have no body of their own.
-        static void Trigger(GameObject go, Vector2 size)
-        {
-            var box = go.AddComponent<BoxCollider2D>();
-            box.size = size; box.isTrigger = true;
-            go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         }
     }
 }
