@@ -37,8 +37,7 @@ namespace UnityPlayer
         {
             var go = new GameObject("IceBlast");
             Kit.Render(go, ArtAssets.Blank("IceBlast", 384, 384), 4, ArtAssets.Mat(MaterialRef.Ice_shards));
-            Kit.Box(go, 2.8f, 2.8f, true);
-            go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;   // so it meets tiles (lava) that have no body of their own
+            Kit.TriggerBody(go, 2.8f, 2.8f);
             go.AddComponent<AudioSource>();
             var ice = go.AddComponent<IceBlastScript>();
             Kit.Set(ice, "frozenGeyserMaterial", ArtAssets.Mat(MaterialRef.Lava_Geyser_mat));
@@ -51,8 +50,7 @@ namespace UnityPlayer
         {
             var go = new GameObject("FireBlast");
             Kit.Render(go, ArtAssets.Blank("FireBlast", 384, 128), 4, ArtAssets.Mat(MaterialRef.Fire_Particles));
-            Kit.Box(go, 1, 1, true);
-            go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;   // so it meets tiles (lava) that have no body of their own
+            Kit.TriggerBody(go, 1, 1);
             go.AddComponent<AudioSource>();
             var c = new RuntimeAnimatorController { name = "FireBlast" };
             c.AddState("Charge", 0.35f, true, null).When("casted", true, "Blast");
@@ -88,8 +86,7 @@ namespace UnityPlayer
         {
             var go = new GameObject("DrainSnake");
             Kit.Render(go, ArtAssets.Blank("DrainSnake", 128, 64), 5, ArtAssets.Mat(MaterialRef.Drain_Cast_Particle));
-            Kit.Box(go, 0.6f, 0.6f, true);
-            go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;   // so it meets tiles (lava) that have no body of their own
+            Kit.TriggerBody(go, 0.6f, 0.6f);
             go.AddComponent<AudioSource>();
             var c = new RuntimeAnimatorController { name = "DrainSnake" };
             c.AddState("Slither", 0.5f, true, null).On("Chomp", "Chomp");
