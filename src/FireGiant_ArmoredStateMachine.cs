@@ -34,12 +34,12 @@ public class FireGiant_ArmoredStateMachine : AIStateMachine
         visionRange = 10f;
     }
     /// <summary>
-    /// When the giant is not moving it stands and looks for the player. Otherwise it walks back to
-    /// the spot where it spawned.
+    /// When the giant is at its post (within a tile of the return target, where a walk back ends) it
+    /// stands and looks for the player. Otherwise it walks back to the spot where it spawned.
     /// </summary>
     private void SetFireGiantIdleWalking(float speed)
     {
-        if (!isMoving)
+        if (Vector2.Distance(transform.position, origin + Vector3.up) <= 1)
         {
 
             CheckForPlayer();

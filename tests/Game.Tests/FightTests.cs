@@ -255,6 +255,20 @@ public class FightTests {
     }
 
     [Fact]
+    public void ArmoredGiantWalksBackToItsPostOnceThePlayerIsDown() {
+        Fight.Enter();
+        var armored = Fight.One<FireGiant_Armored>();
+        Fight.Player.ChangeHealth(-90, false);
+        Fight.Place(75, 54);                                   // three tiles below it: it hears the player
+        Assert.True(Fight.Until(() => Fight.Player.IsDead, 12));
+        Assert.Equal((75, 55), Play.Tile(armored));
+        Assert.True(Fight.Until(() => Play.Tile(armored) == (75, 57), 12));
+        Play.Type("wait 5");
+        Assert.Equal(new Vector3(75, 57, 0), armored.transform.position);
+        Assert.Equal("IDLE", Fight.State(armored));
+    }
+
+    [Fact]
     public void MeteorCratersGroundAndHurtsOrSinksInLava() {
         Fight.Enter();
         Fight.Place(38, 41);
