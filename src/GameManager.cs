@@ -47,7 +47,7 @@ public class GameManager : MonoBehaviour {
     private GameObject Open;
     [SerializeField]
     private GameObject Gate;
-    private GameObject[] tutorialGates;
+    private GameObject[] tutorialGates = new GameObject[8];
     int gatesOpen = 2;
     int allGates = 8;
     int twoGatesOpen = 1;
@@ -458,7 +458,6 @@ public class GameManager : MonoBehaviour {
         Debug.Log("Spawn wolf");
         GameObject wolf;
         wolf = Instantiate(GameManager.Instance.EntityPrefabs[EntityPrefab.Wolf], pos, Quaternion.identity);
-        AddEnemyToList(wolf.GetComponent<Entity>());
         UIManager.Instance.CreateHealthBar(wolf.GetComponent<Entity>());
     }
 

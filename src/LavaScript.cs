@@ -110,12 +110,12 @@ public class LavaScript : MonoBehaviour
 
     private IEnumerator Unfreeze(float time)
     {
-        GameManager.Instance.MarkNodeSafe(transform.position, false);
+        GameManager.Instance.MarkNodeSafe(transform.position, true);
         frozen = true;
         GetComponent<BoxCollider2D>().enabled = false;
         yield return new WaitForSeconds(time);
         GetComponent<BoxCollider2D>().enabled = true;
-        GameManager.Instance.MarkNodeSafe(transform.position, true);
+        GameManager.Instance.MarkNodeSafe(transform.position, false);
         frozen = false;
         freezeTimer = 0;
 

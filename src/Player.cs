@@ -63,7 +63,8 @@ public class Player : Entity
             Debug.Log("Player takes " + amount + " damage");
             HealthBar.ChangeHealth(amount);
             invulnTimer = invulnDuration;
-            StartCoroutine(Flash());
+            if (!IsDead)
+                StartCoroutine(Flash());
 
             playerController.isFlinching = true;
         }

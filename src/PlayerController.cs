@@ -635,7 +635,7 @@ public class PlayerController : MonoBehaviour
             unlockedRunes = new Dictionary<string, BaseRune>();
         }
 
-        unlockedRunes.Add(comp.RuneName, comp);
+        unlockedRunes[comp.RuneName] = comp;
         comp.IsUnlocked = true;
     }
 
@@ -883,8 +883,7 @@ public class PlayerController : MonoBehaviour
 
     public void AddRune(string rune, RuneType type)
     {
-        // Adding a rune that is already unlocked makes the dictionary Add throw. An unknown name
-        // throws on the allRunes lookup.
+        // An unknown name throws on the allRunes lookup.
         AddRuneToUnlockedRunes(allRunes[rune]);
         Debug.Log(rune + " being added!");
         UIManager.Instance.ChangeRune(type);
@@ -893,8 +892,7 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlocks every rune and equips Fire. Calling it a second time throws, because the names are
-    /// already present in unlockedRunes.
+    /// Unlocks every rune and equips Fire.
     /// </summary>
     public void ActivateAll()
     {

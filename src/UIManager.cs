@@ -597,12 +597,10 @@ public class UIManager : MonoBehaviour
         buttons = new Dictionary<string, Button>();
     }
 
-    private void FixedUpdate()
+    private void Update()
     {
         if (SceneManager.GetActiveScene().name == "Main")
         { 
-            // GetKeyDown in FixedUpdate can miss presses on frames with no physics step; at
-            // timeScale 0 no FixedUpdate runs at all.
             if (Input.GetKeyDown(KeyCode.Escape))
             {
                 // Escape closes the journal when reading, resumes when paused by another screen,

@@ -39,7 +39,7 @@ namespace UnityPlayer
             switch (w[0]) {
                 case "scene": SceneManager.LoadScene(Arg(1)); Engine.RunFrame(); break;
                 case "hold": Hold(Key(Arg(1)), w.Length > 2 ? Int(w[2]) : 1); break;
-                case "press": Hold(Key(Arg(1)), 1); Engine.RunFrame(); break;
+                case "press": Hold(Key(Arg(1)), 1); break;
                 case "mouse": {
                     int button = Int(Arg(1));
                     if (button < 0 || button > 2) throw new FormatException("mouse button is 0, 1 or 2");
@@ -59,7 +59,7 @@ namespace UnityPlayer
                 case "slide": { float v = Float(Arg(2)); Act(Find<Slider>(Arg(1)), s => s.value = v); break; }
                 case "hover": Act(Pointed(Arg(1)), go => {
                         foreach (var h in go.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(new PointerEventData());
-                        Engine.Send(go, "OnMouseEnter", null);
+                        if (go.GetComponent<Collider2D>() != null) Engine.Send(go, "OnMouseEnter", null);   // as in Unity, only to an object with a collider
                     }); break;
                 case "leave": Act(Pointed(Arg(1)), go => {
                         foreach (var h in go.GetComponents<IPointerExitHandler>()) h.OnPointerExit(new PointerEventData());
@@ -75,6 +75,7 @@ namespace UnityPlayer
             Input.SetKey(key, true);
             Engine.RunFrames(Math.Max(1, frames));
             Input.SetKey(key, false);
+            Engine.RunFrame();   // a frame with the key up, so that a key typed next goes down anew
         }
 
         // A command that acts runs one frame after it, so that its effect shows.

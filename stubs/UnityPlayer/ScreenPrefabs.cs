@@ -209,7 +209,7 @@ namespace UnityPlayer
 
         static Button Btn(string name, GameObject parent, string label)
         {
-            var go = UI(name, parent, typeof(Image), typeof(Button), typeof(ButtonHover));
+            var go = UI(name, parent, typeof(Image), typeof(Button), typeof(ButtonHover), typeof(BoxCollider2D));
             go.GetComponent<Image>().sprite = ArtAssets.UI(name.EndsWith("Arrow") ? "Arrow" : "Button");
             Label("Text", go, label);
             return go.GetComponent<Button>();

@@ -181,6 +181,27 @@ public class FightTests {
     }
 
     [Fact]
+    public void APlayerWhoDiesInLavaTurnsGhost() {
+        Fight.Enter();
+        Fight.Place(36, 41);
+        var player = Fight.Player;
+        Assert.True(Fight.Until(() => player.IsDead, 5));
+        Assert.True(Fight.Until(() => player.GetComponent<SpriteRenderer>().color.a == 0.5f, 2));
+    }
+
+    [Fact]
+    public void TheNaudizWolfIsCountedOnceSoTheBarsToggleAfterItDies() {
+        Fight.Enter();
+        Fight.Place(57, 66);
+        Play.Type("hold A 10", "wait 0.5", "press J");         // onto Naudiz: its wolf comes below it
+        var wolf = Engine.Live<Wolf>().Single(w => Play.Tile(w) == (56, 65));
+        wolf.ChangeHealth(-999, false);
+        Assert.True(Fight.Until(() => wolf == null, 10));      // time runs slowed after the pickup
+        Play.Type("press Escape", "click Developer", "toggle EnemyHealth on");
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void EnemyStatesGoFromIdleToSpottedToAttackFleeUnsafeTilesAndThaw() {
         Fight.Enter();
         var wolf = Fight.One<Wolf>();

@@ -28,9 +28,12 @@ public class PlayTests {
     // The journal closes on J once every key has been let go.
     static void CloseJournal() { Play.Type("wait 0.1", "press J", "wait 0.3"); }
 
+    // A tap turns the player; one that comes while a bite makes the player flinch is lost, so it taps again.
     static void Face(Component target) {
         var d = target.transform.position - Play.Player.transform.position;
-        Play.Type("press " + (Mathf.Abs(d.x) > Mathf.Abs(d.y) ? (d.x > 0 ? "D" : "A") : (d.y > 0 ? "W" : "S")));
+        var (key, facing) = Mathf.Abs(d.x) > Mathf.Abs(d.y) ? (d.x > 0 ? ("D", Direction.RIGHT) : ("A", Direction.LEFT))
+            : (d.y > 0 ? ("W", Direction.UP) : ("S", Direction.DOWN));
+        for (int i = 0; i < 20 && Hero.CurrDirection != facing; i++) Play.Type("press " + key);
     }
 
     // Onto the Naudiz pickup (56, 66) from the right: the tutorial wolf appears below it and time slows.
@@ -106,6 +109,20 @@ public class PlayTests {
         CloseJournal(); Walk("W", 6); Walk("D", 1);
         AssertPickedUp("IceBlast", JournalPage.Ice);
         Assert.Equal(0, Gates());
+    }
+
+    [Fact]  // J8, J20
+    public void AllRunesAndAPickupUnlockEachRuneOnceAndOpenTheGates() {
+        Begin(allRunes: true);
+        var (x, y) = Play.Tile(Hero);
+        Walk("D", 59 - x); Walk("S", y - 71); Walk("A", 1);   // onto Hagalaz (58, 71) from the right
+        AssertPickedUp("Destruction", JournalPage.Destruction);
+        Assert.Empty(Engine.Live<TutorialGate>());
+        CloseJournal();
+        Play.Type("press Escape", "click Developer", "toggle AllRunes on");    // a new menu's toggle starts off: all again
+        Assert.Equal(5, Controller.GetUnlockedRunes());
+        Assert.Equal("FireBlast", Controller.EquippedRune.RuneName);
+        Assert.Empty(Engine.Exceptions);
     }
 
     static void AssertPickedUp(string rune, JournalPage page) {
@@ -210,6 +227,18 @@ public class PlayTests {
         Assert.Equal(at, wolf.transform.position);
         Play.Type("wait 5");
         Assert.True(wolf.Animator.enabled);
+    }
+
+    [Fact]  // J13
+    public void FrozenLavaIsSafeUntilItThaws() {
+        Begin(allRunes: true);
+        Fight.Place(38, 41);                                  // beside the lava at (34-37, 40-42)
+        var lava = new Vector3(37, 41);
+        Assert.False(GameManager.Instance.IsMapNodeSafe(lava));
+        Play.Type("press A", "press Alpha5", "wait 2");
+        Assert.True(Engine.Live<LavaScript>().Single(l => Play.Tile(l) == (37, 41)).Freeze);
+        Assert.True(GameManager.Instance.IsMapNodeSafe(lava));
+        Assert.True(Fight.Until(() => !GameManager.Instance.IsMapNodeSafe(lava), 15));
     }
 
     // Rules

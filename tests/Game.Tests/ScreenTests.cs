@@ -47,6 +47,28 @@ public class ScreenTests {
     }
 
     [Fact]
+    public void EscapeClosesTheJournalAndOpensAndLeavesThePauseMenu() {
+        Play.Start();
+        Play.Type("click Start", "press Escape");
+        Assert.Null(Journal);
+        Assert.Equal(1f, Time.timeScale);
+        Play.Type("press Escape", "click Options", "press Escape");
+        Assert.Null(Play.Screen(ScreenPrefab.OptionsMenu));
+        Assert.Null(Play.Screen(ScreenPrefab.PauseMenu));
+        Assert.False(UIManager.Instance.Paused);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void AKeyHeldThenPressedGoesDownTwice() {
+        Play.Start();
+        Play.Type("click Start", "press J", "hold J 10");
+        Assert.NotNull(Journal);
+        Play.Type("press J");
+        Assert.Null(Journal);
+    }
+
+    [Fact]
     public void TabsOfAMiddlePageAndOfTheClosingPage() {
         Play.Start();
         Play.Type("click Start", "click IceRight");

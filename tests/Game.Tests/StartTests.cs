@@ -21,6 +21,13 @@ public class StartTests {
     }
 
     [Fact]
+    public void PointingAtAMenuButtonPlaysTheHoverSound() {
+        Play.Start();
+        Play.Type("hover Start");
+        Assert.Equal("ButtonMouseOver", Play.Source("SoundEffectSource").clip.name);
+    }
+
+    [Fact]
     public void InstructionsOpenAndGoBackOrStart() {
         Play.Start();
         Play.Type("click Instruction");
@@ -83,5 +90,11 @@ public class StartTests {
         Assert.Equal((30, 30), Play.Tile(pickup));
         Assert.NotNull(Play.Screen(ScreenPrefab.Journal));
         Assert.NotNull(Engine.Live<IntroCutScene>().SingleOrDefault());
+
+        Play.Type("press J");
+        Fight.Place(31, 30);
+        Play.Type("hold A 10");                                // onto the pickup from the right
+        Assert.Equal(JournalPage.Ice, Play.Screen(ScreenPrefab.Journal).GetComponent<Journal>().CurrentPage);
+        Assert.Empty(Engine.Exceptions);
     }
 }
