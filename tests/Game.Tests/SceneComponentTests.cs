@@ -17,7 +17,7 @@ public class SceneComponentTests {
         var reader = new GameObject("Reader").AddComponent<CSVReader>();
         Support.Set(reader, "obj", tracked.transform);
         Engine.RunFrame();
-        var log = Support.Capture(() => Support.Press(KeyCode.K));
+        var log = Support.Capture(() => Play.Type("press K"));
         Assert.Equal(255, tracked.SpriteTable.Length);
         Assert.Equal(254, tracked.SpriteTable[254].val);
         Assert.Equal(508, tracked.SpriteTable[254].index);
@@ -28,7 +28,7 @@ public class SceneComponentTests {
     public void MathDebuggerPrintsFortyEightValuesOnZ() {
         new GameObject("Debugger").AddComponent<math_Debugger>();
         Engine.RunFrame();
-        var lines = Support.Capture(() => Support.Press(KeyCode.Z)).Split('\n', StringSplitOptions.RemoveEmptyEntries);
+        var lines = Support.Capture(() => Play.Type("press Z")).Split('\n', StringSplitOptions.RemoveEmptyEntries);
         Assert.Equal(48, lines.Length);
         Assert.Equal(12, lines.Distinct().Count());
         Assert.Equal(0.0417f, float.Parse(lines[3]), 4);
@@ -41,7 +41,7 @@ public class SceneComponentTests {
         new GameObject("Shader test").AddComponent<Shader_Testing>();
         Engine.RunFrame();
         Assert.Equal(Vector4.zero, Shader.GetGlobalVector("_Point1"));
-        var lines = Support.Capture(() => Support.Press(KeyCode.Z)).Split('\n', StringSplitOptions.RemoveEmptyEntries);
+        var lines = Support.Capture(() => Play.Type("press Z")).Split('\n', StringSplitOptions.RemoveEmptyEntries);
         Assert.Equal(3, lines.Length);
     }
 
