@@ -100,6 +100,8 @@ public class AIStateMachine : MonoBehaviour
     protected State myState;
     // Tracks the previous state
     protected State previousState;
+    // The running Defreeze, so that death can stop it
+    private Coroutine defreezeRoutine;
 
     // Reference to our delegates
     protected Delegates.IdleState IdleState;
@@ -258,7 +260,7 @@ public class AIStateMachine : MonoBehaviour
                 // Change State
                 ChangeState(State.FROZEN);
             }
-            else if (!GameManager.Instance.IsMapNodeSafe(this.transform.position) && myState != State.FLEE && !isMoving)
+            else if (!GameManager.Instance.IsMapNodeSafe(this.transform.position) && myState != State.FLEE && !isMoving && !isFrozen)
             {
                 // Change State
                 ChangeState(State.FLEE);
@@ -271,7 +273,7 @@ public class AIStateMachine : MonoBehaviour
             if (isFrozen == true)
             {
                 // Kill coroutine
-                StopCoroutine(Defreeze());
+                StopCoroutine(defreezeRoutine);
 
                 // Reset frozen state
                 DeFreezeAnim();
@@ -439,8 +441,12 @@ public class AIStateMachine : MonoBehaviour
         }
 
         // Set State
-        previousState = myState;
-        // The previous state is recorded so that recoil and defreeze can restore it.
+        if (myState != State.FROZEN)
+        {
+            previousState = myState;
+        }
+        // The previous state is recorded so that recoil and defreeze can restore it. FROZEN is
+        // never recorded, so neither of them freezes the enemy again.
         myState = nextState;
 
         // Find delegates
@@ -485,7 +491,7 @@ public class AIStateMachine : MonoBehaviour
                 // FROZEN while the animator is enabled, which stops Defreeze from being restarted
                 // every frame.
                 animator.enabled = false;
-                StartCoroutine(Defreeze());
+                defreezeRoutine = StartCoroutine(Defreeze());
                 break;
         }
 
@@ -765,11 +771,11 @@ public class AIStateMachine : MonoBehaviour
                 // Make sure we reach our destination
                 moveTo = this.transform.position;
 
-                // Mark the occupied node
-                GameManager.Instance.MarkNodeOccupied(transform.position, true);
-                // At the end of the path the current tile is claimed and the last one released
+                // At the end of the path the last tile is released and the current one claimed
                 // before the final snap.
                 GameManager.Instance.MarkNodeOccupied(previousPos, false);
+                // Mark the occupied node
+                GameManager.Instance.MarkNodeOccupied(transform.position, true);
                 previousPos = transform.position;
 
                 // Set our position as the nearest node to make sure we don't accumulate inaccuracies

@@ -14,7 +14,7 @@ public class AttackRune : BaseRune
         base.Start(); //Needed for initalizing the inital timers in the parent class
         freezeTimeAmount = 4;
 
-        destructionPrefab = Resources.Load("Prefabs\\Spells\\DestructionBlast") as GameObject;
+        destructionPrefab = Resources.Load("Prefabs/Spells/DestructionBlast") as GameObject;
         print("Initialized Destruction Rune");
 
     }
@@ -36,7 +36,7 @@ public class AttackRune : BaseRune
                 StartCoroutine(GameManager.Instance.MainCamera.GetComponent<CameraController>().ShakeCamera(5, 0.05f, 13));
                 ArtManager.Instance.SetParticleEffect(ParticleEffect.Destruction_system, transform.position, MaterialRef.None);
 
-                destructionPrefab = Resources.Load("Prefabs\\Spells\\DestructionBlast") as GameObject;
+                destructionPrefab = Resources.Load("Prefabs/Spells/DestructionBlast") as GameObject;
                 // The blast is created inactive and only enabled in the next Update, after the
                 // sounds and camera shake have started.
                 destructionBlast = Instantiate(destructionPrefab, playerController.transform.position, Quaternion.identity);           //Attack relative to players position

@@ -144,7 +144,7 @@ public class Boss_Controller : MonoBehaviour
             if (waveList[waveIndex].hasGeysers)
             {
                 // Generate 10-14 lava geysers to appear in the arena
-                List<Vector3> possibleGeyserSpawns = enemySpawnCoordList;
+                List<Vector3> possibleGeyserSpawns = new List<Vector3>(enemySpawnCoordList);
 
                 // Random.Range with ints excludes the upper bound, and it is re-rolled on each
                 // check, so the count is not a single fixed draw.

@@ -27,7 +27,7 @@ public class Draugr : Enemy
         if (IsDead)
         {
             // Spawn health item
-            GameObject myItemHealth = Instantiate(Resources.Load("Prefabs\\Environment\\Props\\Health_Pickup_collectible")) as GameObject;
+            GameObject myItemHealth = Instantiate(Resources.Load("Prefabs/Environment/Props/Health_Pickup_collectible")) as GameObject;
             // The pickup appears at the enemy's position at the moment it self-destructs.
             myItemHealth.transform.position = transform.position;
         }

@@ -36,7 +36,7 @@ public class FireGiant_Armored : Enemy
             target.ChangeHealth(damage, false);
             // The cooldown length comes from the clip currently on animator layer 0, so it follows
             // whichever animation is playing when the hit lands.
-            StartCoroutine(AttackCoolDown(animator.GetCurrentAnimatorClipInfo(0).LongLength));
+            StartCoroutine(AttackCoolDown(animator.GetCurrentAnimatorClipInfo(0)[0].clip.length));
             PlayAttackSound();
         }
     }
@@ -109,7 +109,7 @@ public class FireGiant_Armored : Enemy
         {
             // The pickup only drops when IsDead is set, so removing the giant any other way leaves
             // nothing behind.
-            GameObject healthCollectible = Instantiate(Resources.Load("Prefabs\\Environment\\Props\\Health_Pickup_collectible")) as GameObject;
+            GameObject healthCollectible = Instantiate(Resources.Load("Prefabs/Environment/Props/Health_Pickup_collectible")) as GameObject;
             healthCollectible.transform.position = transform.position;
         }
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Axe giant that drops a health pickup whenever its object is destroyed.
+/// Axe giant that drops a health pickup when its object is destroyed after it died.
 /// </summary>
 public class FireGiant_Axe : Enemy
 {
@@ -23,7 +23,7 @@ public class FireGiant_Axe : Enemy
             SoundEffect.PlayerHurt3,
         }, UnityEngine.Random.Range(0.2f, 0.5f));
             // The cooldown is timed by the length of the clip currently playing on layer 0.
-            StartCoroutine(AttackCoolDown(animator.GetCurrentAnimatorClipInfo(0).LongLength));
+            StartCoroutine(AttackCoolDown(animator.GetCurrentAnimatorClipInfo(0)[0].clip.length));
         }
         
     }
@@ -46,13 +46,16 @@ public class FireGiant_Axe : Enemy
     }
 
     /// <summary>
-    /// This runs on every destroy, including scene unloads, so a pickup can appear even when the
-    /// giant did not die.
+    /// This runs on every destroy, including scene unloads, so the pickup only drops when the giant
+    /// died.
     /// </summary>
     private void OnDestroy()
     {
-        GameObject healthCollectible = Instantiate(Resources.Load("Prefabs\\Environment\\Props\\Health_Pickup_collectible")) as GameObject;
-        healthCollectible.transform.position = transform.position;
+        if (IsDead)
+        {
+            GameObject healthCollectible = Instantiate(Resources.Load("Prefabs/Environment/Props/Health_Pickup_collectible")) as GameObject;
+            healthCollectible.transform.position = transform.position;
+        }
     }
 
     /// <summary>

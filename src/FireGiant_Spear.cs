@@ -29,7 +29,7 @@ public class FireGiant_Spear : Enemy
     {
         if (IsDead)
         {
-            GameObject healthCollectible = Instantiate(Resources.Load("Prefabs\\Environment\\Props\\Health_Pickup_collectible")) as GameObject;
+            GameObject healthCollectible = Instantiate(Resources.Load("Prefabs/Environment/Props/Health_Pickup_collectible")) as GameObject;
             healthCollectible.transform.position = transform.position;
         }
 

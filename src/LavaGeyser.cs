@@ -118,13 +118,13 @@ public class LavaGeyser : EnvironmentObject
             Destroy(geyser);
         }
 
-        // Stays in the cycle while on screen by restarting right away; isActive is still set false
-        // after that.
-        if (GetComponent<SpriteRenderer>().isVisible)
+        // Stays in the cycle while on screen by restarting right away, which sets isActive again.
+        // A frozen geyser is restarted by its thaw instead.
+        isActive = false;
+        if (GetComponent<SpriteRenderer>().isVisible && !isFrozen)
         {
             Activate();
         }
-        isActive = false;
 
     }
 
@@ -232,6 +232,7 @@ public class LavaGeyser : EnvironmentObject
             erupting = false;
             bubbling = false;
             // With no geyser top, the cycle restarts using the wait time saved when it froze.
+            isActive = true;
             StartCoroutine(WaitToErupt(timeTillErupt));
         }
         isFrozen = false;

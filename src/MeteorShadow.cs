@@ -51,7 +51,8 @@ public class MeteorShadow : EnvironmentObject
         meteorAnimator = meteor.GetComponent<Animator>();
         animator = meteorAnimator;
 
-        // The target tile is flagged unsafe from spawn until the object is destroyed.
+        // The target tile is flagged unsafe from spawn until the object is destroyed; a lava tile
+        // stays unsafe after that.
         GameManager.Instance.MarkNodeSafe(transform.position, false);
 
         SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.MeteorFall }, 1f, audioSource, false, false);
@@ -63,6 +64,7 @@ public class MeteorShadow : EnvironmentObject
         // Waits ten seconds before removing both the meteor and this marker, so crater or lava
         // effects stay visible that long.
         yield return new WaitForSeconds(meteorDespawnDelay);
+        GameManager.Instance.MarkNodeSafe(transform.position, GameManager.Instance.MapGrid[(int)transform.position.x, (int)transform.position.y, (int)transform.position.z] != lavaTile);
         Destroy(meteor);
         Destroy(this.gameObject);
     }

@@ -8,9 +8,10 @@ public class OverlayCollider : MonoBehaviour
 {
     public GameObject overlayObject;
     /// <summary>
-    /// A value of -1 means no SpriteRenderer was found, and both trigger handlers then do nothing.
+    /// A value of int.MinValue means no SpriteRenderer was found, and both trigger handlers then do
+    /// nothing.
     /// </summary>
-    int originalOrder = -1;
+    int originalOrder = int.MinValue;
 
     void Awake()
     {        
@@ -39,7 +40,7 @@ public class OverlayCollider : MonoBehaviour
 
         if (collision.gameObject.tag == "Player" || collision.gameObject.tag == "Enemy")
         {
-            if (originalOrder != -1)
+            if (originalOrder != int.MinValue)
             {
                 // change sorting order to be in front of the Player and Enemies
                 overlayObject.GetComponent<SpriteRenderer>().sortingOrder = originalOrder + 2;
@@ -56,7 +57,7 @@ public class OverlayCollider : MonoBehaviour
         // the next physics step.
         if (collision.gameObject.tag == "Player" || collision.gameObject.tag == "Enemy")
         {
-            if (originalOrder != -1)
+            if (originalOrder != int.MinValue)
             {
                 // reset sorting order to the original
                 overlayObject.GetComponent<SpriteRenderer>().sortingOrder = originalOrder;

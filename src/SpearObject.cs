@@ -75,6 +75,7 @@ public class SpearObject : MonoBehaviour
                         {
                             spearStopped();
                         }
+                        break;
                     }
                 }
                 else
@@ -87,6 +88,7 @@ public class SpearObject : MonoBehaviour
                         {
                             spearStopped();
                         }
+                        break;
                     }
                 }
             }

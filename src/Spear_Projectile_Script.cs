@@ -11,9 +11,9 @@ public class Spear_Projectile_Script : MonoBehaviour
     void Start()
     {
         tarPos = GameManager.Instance.Player.transform.position;
-        // Vector2.Angle returns an unsigned angle from 0 to 180, so targets on the left and right
-        // get the same rotation.
-        transform.rotation = Quaternion.Euler(new Vector3(0, 0, Vector2.Angle(transform.up, tarPos - transform.position)));
+        // Vector2.SignedAngle turns the spear counterclockwise toward a target on the left and
+        // clockwise toward one on the right.
+        transform.rotation = Quaternion.Euler(new Vector3(0, 0, Vector2.SignedAngle(transform.up, tarPos - transform.position)));
         rgd = GetComponent<Rigidbody2D>();
         rgd.AddForce(transform.up * 5, ForceMode2D.Impulse);
     }

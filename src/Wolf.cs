@@ -85,10 +85,18 @@ public class Wolf : Enemy
             SoundManager.Instance.PlayOneShot(new SoundEffect[]{
             SoundEffect.WolfHurt1
         }, 0.2f, Audio);
-            // The counter is set to 30 but never counted down here, so after the first hurt sound
-            // no more hurt sounds play.
+            // The counter is set to 30 and counted down each physics tick in FixedUpdate.
             wolfhurtSoundTimer = 30;
         }
 
+    }
+
+    private void FixedUpdate()
+    {
+        // For hurt sound delay
+        if (wolfhurtSoundTimer > 0)
+        {
+            wolfhurtSoundTimer--;
+        }
     }
 }

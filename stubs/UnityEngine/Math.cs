@@ -39,6 +39,12 @@ namespace UnityEngine
             return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1, 1)) * Mathf.Rad2Deg;
         }
 
+        // The angle above, negative when `to` lies clockwise of `from`.
+        public static float SignedAngle(Vector2 from, Vector2 to)
+        {
+            return from.x * to.y - from.y * to.x < 0 ? -Angle(from, to) : Angle(from, to);
+        }
+
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
         {
             t = Mathf.Clamp01(t);

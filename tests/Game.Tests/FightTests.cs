@@ -102,6 +102,22 @@ public class FightTests {
     }
 
     [Fact]
+    public void ABrokenGeyserThawsIntoOneEruptionCycle() {
+        Fight.Enter();
+        var geyser = Fight.One<LavaGeyser>();
+        Fight.Place(Play.Tile(geyser).x + 1, Play.Tile(geyser).y);
+        Assert.True(Fight.Until(() => Support.Get<bool>(geyser, "erupting"), 8));
+        geyser.Freeze(MaterialRef.Lava_Geyser_mat);           // as the ice blast does
+        Assert.True(geyser.BreakGeyser());                     // as a swing does
+        Engine.RunFrame();
+        Func<GeyserTop> top = () => geyser.GetComponentInChildren<GeyserTop>();
+        Assert.True(Fight.Until(() => top() != null, 8));
+        var first = top();
+        Play.Type("wait 1.5");
+        Assert.Same(first, top());
+    }
+
+    [Fact]
     public void BarsFollowDamageShowsAndThePlayerDiesAndComesBack() {
         Fight.Enter();
         Play.Type("press Escape", "click Developer", "toggle EnemyHealth on", "click Back", "click Resume");
@@ -139,6 +155,7 @@ public class FightTests {
         Fight.Enter();
         var boss = Fight.One<Boss_Controller>();
         int geysers = Engine.Live<LavaGeyser>().Count(), zones = GameManager.Instance.meteorZones.Count;
+        int spots = Support.Get<System.Collections.Generic.List<Vector3>>(boss, "enemySpawnCoordList").Count;
         Fight.Place(55, 19);                                   // within 6 of the anchor at (55, 14)
         Play.Type("wait 0.1");
         Assert.Equal(new[] { "Wolf(Clone)", "Wolf(Clone)" }, boss.livingEnemyList.Select(e => e.name));
@@ -153,7 +170,7 @@ public class FightTests {
         Assert.Equal(3, boss.livingEnemyList.Select(e => Play.Tile(e)).Distinct().Count());
         Fight.Clear(boss);
         Assert.Equal(new[] { "FireGiant(Clone)", "FireGiantSpear(Clone)" }, boss.livingEnemyList.Select(e => e.name));
-        Assert.True(GameManager.Instance.meteorZones.Count > zones);
+        Assert.Equal(zones + spots, GameManager.Instance.meteorZones.Count);   // the geysers took none of the spots
         Fight.Clear(boss);
         Assert.Equal(JournalPage.Closing, Play.Screen(ScreenPrefab.Journal).GetComponent<Journal>().CurrentPage);
         Assert.NotNull(Play.Screen(ScreenPrefab.OutroCutScene));
@@ -222,6 +239,11 @@ public class FightTests {
         Assert.Equal("FROZEN", Fight.State(wolf));
         Assert.True(Fight.Until(() => Fight.State(wolf) == "ATTACK", 0.5f));
         Assert.True(wolf.Animator.enabled);
+        Fight.Until(() => !Support.Get<bool>(fsm, "isAttacking"), 3);
+        wolf.ChangeHealth(-1, true);                           // a flinch after the thaw
+        Assert.True(Fight.Until(() => !Support.Get<bool>(fsm, "isCoroutineRunning"), 1));
+        Assert.NotEqual("FROZEN", Fight.State(wolf));
+        Assert.True(wolf.Animator.enabled);
 
         var tile = wolf.transform.position;
         GameManager.Instance.MarkNodeSafe(tile, false);        // as lava, an eruption or a meteor's shadow does
@@ -229,6 +251,17 @@ public class FightTests {
         Assert.True(Fight.Until(() => Fight.State(wolf) == "IDLE", 3));
         Assert.NotEqual(tile, wolf.transform.position);
         Assert.True(GameManager.Instance.IsMapNodeSafe(wolf.transform.position));
+        Assert.True(GameManager.Instance.IsMapNodeOccupied(wolf.transform.position));   // its walk ends on a claimed tile
+
+        fsm.IsFrozen = true;                                   // frozen, then its tile turns unsafe
+        Engine.RunFrame();
+        GameManager.Instance.MarkNodeSafe(wolf.transform.position, false);
+        Play.Type("wait 1");
+        Assert.Equal("FROZEN", Fight.State(wolf));
+        Assert.True(Fight.Until(() => Fight.State(wolf) != "FROZEN", 5.5f));
+        Play.Type("wait 0.5");
+        Assert.NotEqual("FROZEN", Fight.State(wolf));          // thawed for good
+        Assert.True(wolf.Animator.enabled);
     }
 
     [Fact]
@@ -238,6 +271,12 @@ public class FightTests {
             e.ChangeHealth(-1, false);
             Assert.True(e.Animator.GetCurrentAnimatorStateInfo(0).IsName("Flinch"), e.name);
         }
+        var wolf = Fight.One<Wolf>();                          // a wolf yelps again once its last yelp is past
+        Play.Type("wait 1");
+        wolf.Audio.Stop();
+        wolf.ChangeHealth(-1, false);
+        Assert.True(wolf.Audio.isPlaying);
+        Assert.StartsWith("WolfHurt", wolf.Audio.clip.name);
     }
 
     [Fact]
