@@ -657,12 +657,12 @@ public class GameManager : MonoBehaviour {
                     }
                 }
             }
-            for (int i = 0; i < myMaps.Length; ++i) {
-                PopulateNeighborData(i);
-            }
-            meteorZones.Clear();
-            SpawnMeteorZones();
         }
+        for (int i = 0; i < myMaps.Length; ++i) {
+            PopulateNeighborData(i);
+        }
+        meteorZones.Clear();
+        SpawnMeteorZones();
     }
 
     private void SpawnMeteorZones() {

@@ -260,7 +260,7 @@ public class PlayerController : MonoBehaviour
         // The selection flags are rebuilt every tick from runeIndex.
         SelectedRune();
 
-        if (Input.GetKeyDown(KeyCode.Alpha1) || (Input.GetMouseButton(1) && isFireRuneSelected) && !isCastingStarted && !IsCasting && !playerScript.IsDead)
+        if ((Input.GetKeyDown(KeyCode.Alpha1) || (Input.GetMouseButton(1) && isFireRuneSelected)) && !isCastingStarted && !IsCasting && !playerScript.IsDead)
         {
             // Casting from a number key or the right mouse button needs some rune to be equipped
             // already, and the rune that is picked must have been unlocked.
@@ -278,7 +278,7 @@ public class PlayerController : MonoBehaviour
             }
         }
 
-        if (Input.GetKeyDown(KeyCode.Alpha2) || (Input.GetMouseButton(1) && isProtectionRuneSelected) && !isCastingStarted && !IsCasting && !playerScript.IsDead)
+        if ((Input.GetKeyDown(KeyCode.Alpha2) || (Input.GetMouseButton(1) && isProtectionRuneSelected)) && !isCastingStarted && !IsCasting && !playerScript.IsDead)
         {
             if (EquippedRune != null)
             {
@@ -292,7 +292,7 @@ public class PlayerController : MonoBehaviour
             }
         }
 
-        if (Input.GetKeyDown(KeyCode.Alpha3) || (Input.GetMouseButton(1) && isDestructionRuneSelected) && !isCastingStarted && !IsCasting && !playerScript.IsDead)
+        if ((Input.GetKeyDown(KeyCode.Alpha3) || (Input.GetMouseButton(1) && isDestructionRuneSelected)) && !isCastingStarted && !IsCasting && !playerScript.IsDead)
         {
             if (EquippedRune != null)
             {
@@ -306,7 +306,7 @@ public class PlayerController : MonoBehaviour
             }
         }
 
-        if (EquippedRune != null && Input.GetKeyDown(KeyCode.Alpha4) || (Input.GetMouseButton(1) && isDrainRuneSelected) && !isCastingStarted && !IsCasting && !playerScript.IsDead)
+        if (EquippedRune != null && (Input.GetKeyDown(KeyCode.Alpha4) || (Input.GetMouseButton(1) && isDrainRuneSelected)) && !isCastingStarted && !IsCasting && !playerScript.IsDead)
         {
             if (unlockedRunes.ContainsKey("Drain"))
             {
@@ -317,7 +317,7 @@ public class PlayerController : MonoBehaviour
             }
         }
 
-        if (EquippedRune != null && Input.GetKeyDown(KeyCode.Alpha5) || (Input.GetMouseButton(1) && isIceRuneSelected) && !isCastingStarted && !IsCasting && !playerScript.IsDead)
+        if (EquippedRune != null && (Input.GetKeyDown(KeyCode.Alpha5) || (Input.GetMouseButton(1) && isIceRuneSelected)) && !isCastingStarted && !IsCasting && !playerScript.IsDead)
         {
             if (unlockedRunes.ContainsKey("IceBlast"))
             {

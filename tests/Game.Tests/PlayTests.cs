@@ -288,7 +288,8 @@ public class PlayTests {
         Begin(allRunes: true);
         var ice = Play.Player.GetComponent<IceRune>();
         Assert.Equal(1, ice.Cooldown);   // idle reads as ready
-        Play.Type("press Alpha5");
+        Play.Type("press Alpha5", "press Alpha2");                 // a key pressed mid-cast neither swaps the rune nor casts
+        Assert.Equal("IceBlast", Controller.EquippedRune.RuneName);
         for (int i = 0; i < 600 && (ice.IsSpellCasting || ice.Cooldown >= 1); i++) Play.Type("wait 0.02");
         Assert.InRange(ice.Cooldown, 0, 0.02f);
         for (int i = 0; i < 600 && Time.timeScale < 1; i++) Play.Type("wait 0.02");

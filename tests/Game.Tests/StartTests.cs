@@ -66,6 +66,14 @@ public class StartTests {
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal("FireLevelAmbient", Play.Source("BGMSource").clip.name);
         Assert.True(Play.Source("LoopingAmbientSource").isPlaying);
+
+        // A second floor: each floor's neighbours are linked once every floor has its nodes, and the zones are laid once.
+        int zones = gm.meteorZones.Count;
+        gm.Map = new[] { gm.Map[0], new Texture2D(84, 84) };
+        Play.Type("scene Main");
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(zones, gm.meteorZones.Count);
+        Assert.Equal(4, Support.Get<System.Collections.Generic.List<Node[,]>>(gm, "mapNodes")[1][40, 40].Neighbors.Count);
     }
 
     [Fact]
