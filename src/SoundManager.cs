@@ -182,9 +182,8 @@ public class SoundManager : MonoBehaviour
             //if we need to have pitched sounds then we change the pitch to random before playing the sound
             if (isRandomPitch)
             {
-                // Pitch varies around the shared effect source's pitch, not this source's own, so
-                // repeated calls do not drift; for example 1.0 gives 0.97 to 1.03.
-                source.pitch = SoundEffectSource.pitch + Random.Range(-.03f, +.03f);
+                // Pitch varies around the normal pitch, so repeated calls do not drift: 0.97 to 1.03.
+                source.pitch = 1f + Random.Range(-.03f, +.03f);
             }
             else
             {
@@ -305,9 +304,8 @@ public class SoundManager : MonoBehaviour
         foreach (KeyValuePair<string, AudioClip> clip in loaded)
         {
             // Each clip file name must match a SoundEffect name, ignoring case, or Enum.Parse
-            // throws. Calling this twice throws on duplicate keys because the dictionary is never
-            // cleared.
-            soundEffects.Add((SoundEffect)System.Enum.Parse(typeof(SoundEffect), clip.Key, true), clip.Value);
+            // throws. A later call sets each clip again.
+            soundEffects[(SoundEffect)System.Enum.Parse(typeof(SoundEffect), clip.Key, true)] = clip.Value;
         }
 
         //play main menu's song on host
@@ -400,10 +398,13 @@ public class SoundManager : MonoBehaviour
         //Managers are singletons, so we have to make sure that only one instance of this class exists
         if (instance == null)
         {
-            // A second copy keeps running and still builds its own dictionary, but Instance keeps
-            // pointing at the first one.
             instance = this;
             DontDestroyOnLoad(gameObject);
+        }
+        else if (instance != this)
+        {
+            Destroy(gameObject);
+            return;
         }
 
         soundEffects = new Dictionary<SoundEffect, AudioClip>();

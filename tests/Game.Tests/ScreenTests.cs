@@ -187,6 +187,13 @@ public class ScreenTests {
         Assert.Equal("FireLevel", Play.Source("BGMSource").clip.name);
         Assert.True(Play.Source("BGMSource").isPlaying);
         Assert.False(Play.Source("LoopingAmbientSource").isPlaying);
+
+        // The sounds load again, as on a scene change; a second manager that a scene holds goes.
+        SoundManager.Instance.LoadAll();
+        Assert.Equal("FireLevelAmbient", Play.Source("BGMSource").clip.name);
+        var copy = new GameObject("Copy").AddComponent<SoundManager>();
+        Play.Type("wait 0.1");
+        Assert.True(copy == null);
     }
 
     [Fact]
