@@ -86,8 +86,9 @@ public class ActiveRune : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
                     textfields.text = descriptions[ActiveType];
                 }
             }
-            // A fade-in is skipped while any fade runs; exit stops all coroutines first so its
-            // fade-out always starts.
+            // Like an exit, an entry stops a fade still running, so its fade-in always starts.
+            StopAllCoroutines();
+            IsCoroutineRunning = false;
             if (IsCoroutineRunning == false) {
                 StartCoroutine(Fade(hoverBox.GetComponent<CanvasGroup>(), 0, 1, .5f));
             }
@@ -138,7 +139,8 @@ public class ActiveRune : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
 
         // Runs until duration has passed in game time and then forces endAlpha.
         while (Time.time < endTime) {
-            elapsedTime -= (Time.time - startTime);
+            // Negative, as the signs below expect.
+            elapsedTime = -(Time.time - startTime);
             float percentage = 1f / (duration / elapsedTime);
 
             if (startAlpha > endAlpha) {

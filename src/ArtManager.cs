@@ -103,11 +103,15 @@ public class ArtManager : MonoBehaviour
 
     private void Awake()
     {
-        // The first instance becomes the singleton. Any later instance still survives scene loads
-        // but is never returned by Instance.
+        // The first instance becomes the singleton; a later one destroys itself.
         if (instance == null)
         {
             instance = this;
+        }
+        else if (instance != this)
+        {
+            Destroy(gameObject);
+            return;
         }
 
         DontDestroyOnLoad(this.gameObject);

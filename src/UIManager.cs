@@ -503,7 +503,8 @@ public class UIManager : MonoBehaviour
 
         while (Time.time < endTime)
         {
-            elapsedTime -= Time.time - startTime;
+            // Negative, as the signs below expect.
+            elapsedTime = -(Time.time - startTime);
 
             float percentage = 1f / (duration / elapsedTime);
 
@@ -557,7 +558,8 @@ public class UIManager : MonoBehaviour
         // Uses scaled time, so the fade and the scene load stall while the game is paused.
         while (Time.time < endTime)
         {
-            elapsedTime -= Time.time - startTime;
+            // Negative, as the signs below expect.
+            elapsedTime = -(Time.time - startTime);
 
             float percentage = 1f / (duration / elapsedTime);
 
@@ -590,6 +592,11 @@ public class UIManager : MonoBehaviour
         {
             instance = this;
             DontDestroyOnLoad(gameObject);
+        }
+        else if (instance != this)
+        {
+            Destroy(gameObject);
+            return;
         }
 
         screenPrefabs = new Dictionary<ScreenPrefab, GameObject>();

@@ -57,6 +57,10 @@ public class ScreenTests {
         Assert.Null(Play.Screen(ScreenPrefab.PauseMenu));
         Assert.False(UIManager.Instance.Paused);
         Assert.Equal(1f, Time.timeScale);
+
+        var copy = new GameObject("Copy").AddComponent<UIManager>();   // a second manager that a scene holds goes
+        Play.Type("wait 0.1");
+        Assert.True(copy == null);
     }
 
     [Fact]

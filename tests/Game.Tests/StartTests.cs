@@ -86,6 +86,20 @@ public class StartTests {
         Play.Type("scene GameOver", "click Quit");
         Assert.Equal("Menu", Play.Scene);
         Assert.False(Application.QuitRequested);
+
+        // The fades run evenly: a fade and then the fade to the game over are half done half way.
+        Play.Type("click Start", "press J");
+        var ui = UIManager.Instance;
+        ui.StartCoroutine(ui.Fade(0, 1, 1));
+        Play.Type("wait 0.5");
+        var fade = Play.Screen(ScreenPrefab.FadeScreen).GetComponent<CanvasGroup>();
+        Assert.InRange(fade.alpha, 0.4f, 0.6f);
+        Play.Type("wait 0.6");
+        ui.GameOverInit();
+        Play.Type("wait 0.38");
+        Assert.InRange(fade.alpha, 0.4f, 0.6f);
+        Play.Type("wait 0.5");
+        Assert.Equal("GameOver", Play.Scene);
     }
 
     [Fact]
