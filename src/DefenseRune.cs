@@ -121,6 +121,8 @@ public class DefenseRune : BaseRune
                     timer = animator.GetCurrentAnimatorStateInfo(0).length;
                     Destroy(shield, timer);
                 }
+                // Ends this block until the next shield, as the shield stays until its Destroy.
+                canSpellActivate = false;
             }
         }
     }

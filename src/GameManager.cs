@@ -189,6 +189,8 @@ public class GameManager : MonoBehaviour {
 
         // Resets any slow motion left by FreezeTime when a scene changes mid-effect.
         Time.timeScale = 1.0f;
+        Time.fixedDeltaTime = Time.timeScale * .02f;
+        isGamePaused = false;
         // scene-dependent logic below
         switch (scene.name) {
             case "Main":
@@ -567,14 +569,14 @@ public class GameManager : MonoBehaviour {
         foreach (GameObject enemy in enemies) {
             if (enemy != null) {
                 // The enemy is compared by its raw position, while the player's position is
-                // truncated. The player is only checked while iterating non-null enemies, so with
-                // no enemies the player is never returned.
+                // truncated.
                 if (tile == new Vector3(enemy.transform.position.x, enemy.transform.position.y, enemy.transform.position.z)) {
                     return enemy.GetComponent<Entity>();
-                } else if (tile == new Vector3((int)player.transform.position.x, (int)player.transform.position.y, (int)player.transform.position.z)) {
-                    return player.GetComponent<Entity>();
                 }
             }
+        }
+        if (tile == new Vector3((int)player.transform.position.x, (int)player.transform.position.y, (int)player.transform.position.z)) {
+            return player.GetComponent<Entity>();
         }
         return null;
     }

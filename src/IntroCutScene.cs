@@ -57,9 +57,9 @@ public class IntroCutScene : MonoBehaviour
             Destroy(gameObject);
         }
 
-        // Narration stops once the reader leaves the Start page, and it is not restarted on
-        // returning.
-        if (getJournalInfo.CurrentPage != JournalPage.Opening)
+        // Narration stops once the reader leaves the Start page, or with no journal, and it is not
+        // restarted on returning.
+        if (getJournalInfo == null || getJournalInfo.CurrentPage != JournalPage.Opening)
         {
             audioSource.Stop();
         }

@@ -74,6 +74,8 @@ public class PlayTests {
         Assert.Equal(Play.Player.transform.position, Camera.main.transform.position + new Vector3(0, 0, 10));
         var moved = (Delegate)typeof(PlayerController).GetField("PlayerMoved", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Controller);
         Assert.Subset(moved.GetInvocationList().Select(d => d.Target).ToHashSet(), Engine.Live<AIStateMachine>().ToHashSet<object>());
+        foreach (var enemy in Engine.Live<Enemy>().ToList()) GameManager.Instance.KillEnemy(enemy.gameObject);
+        Assert.Same(Hero, GameManager.Instance.FetchEntityAtTile(new Vector3(x, y + 2)));   // found on its tile with no enemy left
     }
 
     [Fact]  // J7
@@ -323,6 +325,9 @@ public class PlayTests {
         for (int i = 0; i < 600 && !Plays(shield, "Fade"); i++) Play.Type("wait 0.02");
         Assert.Equal(5, Time.time - raised, 1);
         Assert.False(Hero.BlockAttack);
+        Play.Type("wait 0.2");                                    // the end sound plays on, once
+        Assert.Equal("ProtectionRuneEnd", Play.Source("SoundEffectSource").clip.name);
+        Assert.InRange(Play.Source("SoundEffectSource").time, 0.15f, 1f);
         Play.Type("wait 1.5");
         Assert.True(shield == null);
         Hero.ChangeHealth(-10, false);

@@ -44,6 +44,11 @@ public class ScreenTests {
         Play.Type("click CloseButton");
         Assert.Null(Journal);
         Assert.False(UIManager.Instance.Paused);
+
+        UIManager.Instance.CutSceneInit(ScreenPrefab.IntroCutScene);      // with no journal open: it goes, without a fault
+        Play.Type("wait 0.1");
+        Assert.Empty(Engine.Live<IntroCutScene>());
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
