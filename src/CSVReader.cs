@@ -21,7 +21,8 @@ public class CSVReader : MonoBehaviour {
             // The relative path resolves against the process working directory. The file needs at
             // least 255 "val,index" lines, because a missing line gives null and the parsing
             // throws.
-            StreamReader reader = new StreamReader("Assets/PairsReordered.csv");
+            // Closed when this block ends, a parse failure included.
+            using StreamReader reader = new StreamReader("Assets/PairsReordered.csv");
             for (int i = 0; i < 255; i++)
             {
                 string line = reader.ReadLine();

@@ -394,7 +394,8 @@ public class PlayerController : MonoBehaviour
                 // reserved from the start of the move until this point.
                 GameManager.Instance.MarkNodeOccupied(oldLocation, false);
 
-                // Call move again to check for movement/
+                // Call move again to check for movement/; a step that does not go on ends here.
+                isMoving = false;
                 Move();
             }
             else
