@@ -44,6 +44,11 @@ public class ScreenTests {
         Play.Type("click CloseButton");
         Assert.Null(Journal);
         Assert.False(UIManager.Instance.Paused);
+
+        UIManager.Instance.CutSceneInit(ScreenPrefab.IntroCutScene);      // with no journal open: it goes, without a fault
+        Play.Type("wait 0.1");
+        Assert.Empty(Engine.Live<IntroCutScene>());
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -57,6 +62,10 @@ public class ScreenTests {
         Assert.Null(Play.Screen(ScreenPrefab.PauseMenu));
         Assert.False(UIManager.Instance.Paused);
         Assert.Equal(1f, Time.timeScale);
+
+        var copy = new GameObject("Copy").AddComponent<UIManager>();   // a second manager that a scene holds goes
+        Play.Type("wait 0.1");
+        Assert.True(copy == null);
     }
 
     [Fact]
@@ -187,6 +196,13 @@ public class ScreenTests {
         Assert.Equal("FireLevel", Play.Source("BGMSource").clip.name);
         Assert.True(Play.Source("BGMSource").isPlaying);
         Assert.False(Play.Source("LoopingAmbientSource").isPlaying);
+
+        // The sounds load again, as on a scene change; a second manager that a scene holds goes.
+        SoundManager.Instance.LoadAll();
+        Assert.Equal("FireLevelAmbient", Play.Source("BGMSource").clip.name);
+        var copy = new GameObject("Copy").AddComponent<SoundManager>();
+        Play.Type("wait 0.1");
+        Assert.True(copy == null);
     }
 
     [Fact]

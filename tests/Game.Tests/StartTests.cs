@@ -66,6 +66,14 @@ public class StartTests {
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal("FireLevelAmbient", Play.Source("BGMSource").clip.name);
         Assert.True(Play.Source("LoopingAmbientSource").isPlaying);
+
+        // A second floor: each floor's neighbours are linked once every floor has its nodes, and the zones are laid once.
+        int zones = gm.meteorZones.Count;
+        gm.Map = new[] { gm.Map[0], new Texture2D(84, 84) };
+        Play.Type("scene Main");
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(zones, gm.meteorZones.Count);
+        Assert.Equal(4, Support.Get<System.Collections.Generic.List<Node[,]>>(gm, "mapNodes")[1][40, 40].Neighbors.Count);
     }
 
     [Fact]
@@ -78,6 +86,20 @@ public class StartTests {
         Play.Type("scene GameOver", "click Quit");
         Assert.Equal("Menu", Play.Scene);
         Assert.False(Application.QuitRequested);
+
+        // The fades run evenly: a fade and then the fade to the game over are half done half way.
+        Play.Type("click Start", "press J");
+        var ui = UIManager.Instance;
+        ui.StartCoroutine(ui.Fade(0, 1, 1));
+        Play.Type("wait 0.5");
+        var fade = Play.Screen(ScreenPrefab.FadeScreen).GetComponent<CanvasGroup>();
+        Assert.InRange(fade.alpha, 0.4f, 0.6f);
+        Play.Type("wait 0.6");
+        ui.GameOverInit();
+        Play.Type("wait 0.38");
+        Assert.InRange(fade.alpha, 0.4f, 0.6f);
+        Play.Type("wait 0.5");
+        Assert.Equal("GameOver", Play.Scene);
     }
 
     [Fact]
