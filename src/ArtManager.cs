@@ -20,21 +20,21 @@ public class ArtManager : MonoBehaviour
     public void LoadAll()
     {
         // Load Sprite Sheets for Tilesets
-        Sprite[] spriteSheet = Resources.LoadAll<Sprite>("Art\\Tilesets");
+        Sprite[] spriteSheet = Resources.LoadAll<Sprite>("Art/Tilesets");
         // Every sprite in the folder is stored under the cave tileset. Calling LoadAll a second
         // time throws on the duplicate key.
         tileSetDictionary.Add(TileSet.Cave_Tileset, spriteSheet);
 
         // Each asset name must parse, ignoring case, to a MaterialRef member, or Enum.Parse
         // throws. ToDictionary also throws on two assets with the same name.
-        var localMatArray = Resources.LoadAll<Material>("Art\\Materials").ToDictionary(t => t.name, t => t);
+        var localMatArray = Resources.LoadAll<Material>("Art/Materials").ToDictionary(t => t.name, t => t);
 
         foreach (var mat in localMatArray)
         {
             materialRefDictionary.Add((MaterialRef)System.Enum.Parse(typeof(MaterialRef), mat.Key, true), mat.Value);
         }
 
-        var localParticleArray = Resources.LoadAll<GameObject>("Art\\ParticleEffects").ToDictionary(t => t.name, t => t);
+        var localParticleArray = Resources.LoadAll<GameObject>("Art/ParticleEffects").ToDictionary(t => t.name, t => t);
 
         foreach (var particleSys in localParticleArray)
         {

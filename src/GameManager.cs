@@ -237,11 +237,11 @@ public class GameManager : MonoBehaviour {
     private void LoadAllPrefabs() {
         // Every prefab name in these folders must parse, case-insensitively, into the matching
         // enum. An unmatched name throws, and a duplicate name throws in ToDictionary or in Add.
-        var prefabs = Resources.LoadAll<GameObject>("Prefabs\\Characters").ToDictionary(t => t.name);
+        var prefabs = Resources.LoadAll<GameObject>("Prefabs/Characters").ToDictionary(t => t.name);
         foreach (KeyValuePair<string, GameObject> pair in prefabs) {
             entityPrefabs.Add((EntityPrefab)System.Enum.Parse(typeof(EntityPrefab), pair.Key, true), pair.Value);
         }
-        prefabs = Resources.LoadAll<GameObject>("Prefabs\\Environment").ToDictionary(t => t.name);
+        prefabs = Resources.LoadAll<GameObject>("Prefabs/Environment").ToDictionary(t => t.name);
         foreach (KeyValuePair<string, GameObject> pair in prefabs) {
             environmentPrefabs.Add((EnvironmentPrefab)System.Enum.Parse(typeof(EnvironmentPrefab), pair.Key, true), pair.Value);
         }

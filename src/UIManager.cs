@@ -201,7 +201,7 @@ public class UIManager : MonoBehaviour
     public void LoadAll()
     {
         //loads screens here
-        Dictionary<string, GameObject> loaded = Resources.LoadAll<GameObject>("Prefabs\\Screens").ToDictionary(t => t.name); //this loads all prefabs on Prefabs/Screens path and stores them as KeyValuePairs as in [name of prefab] -> actual prefab
+        Dictionary<string, GameObject> loaded = Resources.LoadAll<GameObject>("Prefabs/Screens").ToDictionary(t => t.name); //this loads all prefabs on Prefabs/Screens path and stores them as KeyValuePairs as in [name of prefab] -> actual prefab
 
         foreach (KeyValuePair<string, GameObject> screen in loaded)
         {
