@@ -4,9 +4,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J15-J19, J21: the enemies, the hazards, health and death, and the boss arena, played in the Main scene.
+// The enemies, the hazards, health and death, and the boss arena, played in the Main scene.
 public class FightTests {
-    // ---- J15-J19, J21: each job from its start ----
+    // ---- each job from its start ----
 
     [Fact]
     public void WolfChasesBitesForFiveAndDiesUnderTheAxe() {

@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// J6-J13: walking, melee, rune pickups and the five runes, typed into the player stand-in; then the rules they rest on.
+// Walking, melee, rune pickups and the five runes, typed into the player stand-in; then the rules they rest on.
 public class PlayTests {
     static Player Hero { get { return Play.Player.GetComponent<Player>(); } }
     static PlayerController Controller { get { return Play.Player.GetComponent<PlayerController>(); } }
@@ -59,7 +59,7 @@ public class PlayTests {
         Assert.Equal(1 / seconds, rune.Cooldown - before, 2);
     }
 
-    [Fact]  // J6
+    [Fact]
     public void ATapTurnsHoldingStepsTileByTileAndTheCameraAndEnemiesFollow() {
         Begin();
         var (x, y) = Play.Tile(Hero);
@@ -78,7 +78,7 @@ public class PlayTests {
         Assert.Same(Hero, GameManager.Instance.FetchEntityAtTile(new Vector3(x, y + 2)));   // found on its tile with no enemy left
     }
 
-    [Fact]  // J7
+    [Fact]
     public void ALeftClickTurnsThePlayerAndTheSwingBreaksAPropIntoACollectible() {
         Begin();
         var prop = Engine.Live<Prop>().OrderBy(p => Vector3.Distance(p.transform.position, Play.Player.transform.position)).First();
@@ -94,7 +94,7 @@ public class PlayTests {
         Assert.NotEmpty(Engine.Live<Collectable>());
     }
 
-    [Fact]  // J8
+    [Fact]
     public void PickupsUnlockAndEquipTheirRuneOpenTheirPageRunTheirTutorialAndOpenGates() {
         Begin();
         int Gates() => Engine.Live<TutorialGate>().Count();
@@ -113,7 +113,7 @@ public class PlayTests {
         Assert.Equal(0, Gates());
     }
 
-    [Fact]  // J8, J20
+    [Fact]
     public void AllRunesAndAPickupUnlockEachRuneOnceAndOpenTheGates() {
         Begin(allRunes: true);
         var (x, y) = Play.Tile(Hero);
@@ -132,7 +132,7 @@ public class PlayTests {
         Assert.Equal(page, Play.Screen(ScreenPrefab.Journal).GetComponent<Journal>().CurrentPage);
     }
 
-    [Fact]  // J9
+    [Fact]
     public void TheFireBlastFliesSevenTilesAndBurnsTheTutorialObject() {
         Begin();
         var (x, y) = Play.Tile(Hero);
@@ -162,7 +162,7 @@ public class PlayTests {
 
     static bool Plays(GameObject go, string state) { return go.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }
 
-    [Fact]  // J10
+    [Fact]
     public void TheProtectionRuneShieldsThePlayerAndAHitBreaksTheShield() {
         Begin(allRunes: true);
         var shield = RaiseShield();
@@ -177,7 +177,7 @@ public class PlayTests {
         AssertCooldown(6);
     }
 
-    [Fact]  // J11
+    [Fact]
     public void TheDestructionRuneShakesTheCameraAndShattersTheRocksAround() {
         Begin(allRunes: true);
         var (x, y) = Play.Tile(Hero);
@@ -191,7 +191,7 @@ public class PlayTests {
         Assert.Equal((50, 79), Play.Tile(Hero));
     }
 
-    [Fact]  // J12
+    [Fact]
     public void TheDrainRuneTakesUpTo30FromTheWolfAndHealsThePlayerAsMuch() {
         Begin();
         TakeNaudiz();
@@ -210,7 +210,7 @@ public class PlayTests {
         AssertCooldown(7);
     }
 
-    [Fact]  // J13
+    [Fact]
     public void TheIceRuneFreezesTheWolfAndTheTilesAround() {
         Begin();
         var (x, y) = Play.Tile(Hero);
@@ -231,7 +231,7 @@ public class PlayTests {
         Assert.True(wolf.Animator.enabled);
     }
 
-    [Fact]  // J13
+    [Fact]
     public void FrozenLavaIsSafeUntilItThaws() {
         Begin(allRunes: true);
         Fight.Place(38, 41);                                  // beside the lava at (34-37, 40-42)

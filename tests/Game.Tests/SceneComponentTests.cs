@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.PostProcessing;
 using Xunit;
 
-// J25: the components a scene would hold, each put on an object and run through the frame loop.
+// The components a scene would hold, each put on an object and run through the frame loop.
 public class SceneComponentTests {
     public SceneComponentTests() { Engine.Reset(); }
 

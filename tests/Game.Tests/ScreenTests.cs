@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J5, J14, J20, J24: the journal, the HUD's rune icons and arrows, the pause menu and the sound.
+// The journal, the HUD's rune icons and arrows, the pause menu and the sound.
 public class ScreenTests {
     static Journal Journal { get { var j = Play.Screen(ScreenPrefab.Journal); return j != null ? j.GetComponent<Journal>() : null; } }
     static PlayerController Controller { get { return Play.Player.GetComponent<PlayerController>(); } }

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J1-J4, J22, J23: the game starts and its scenes load through GameManager.OnSceneLoaded.
+// The game starts and its scenes load through GameManager.OnSceneLoaded.
 public class StartTests {
     [Fact]
     public void MenuMakesTheManagersPlaysItsMusicAndShowsTheMainMenu() {
