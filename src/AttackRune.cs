@@ -8,8 +8,8 @@ public class AttackRune : BaseRune
 
     private bool IsActive;
 
-    public override void Initalize() {
-        // Initalize runs the parent Start so timers and player references are set up before first
+    public override void Initialize() {
+        // Initialize runs the parent Start so timers and player references are set up before first
         // use.
         base.Start(); //Needed for initalizing the inital timers in the parent class
         freezeTimeAmount = 4;

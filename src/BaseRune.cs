@@ -26,7 +26,7 @@ public abstract class BaseRune : MonoBehaviour
 
     private bool isUnlocked;
 
-    public abstract void Initalize();
+    public abstract void Initialize();
 
     protected float freezeTimeAmount = 4f;
 

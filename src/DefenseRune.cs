@@ -22,7 +22,7 @@ public class DefenseRune : BaseRune
     private float flickerIntervalTime = 0.1f;
     private Color halfWhiteColor = new Color(1, 1, 1, 0.5f);
 
-    public override void Initalize()
+    public override void Initialize()
     {
         base.Start();
 

@@ -50,7 +50,7 @@ public class DrainRune : BaseRune
         }
     }
 
-    public override void Initalize()
+    public override void Initialize()
     {
         base.Start();
 

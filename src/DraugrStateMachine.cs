@@ -207,7 +207,7 @@ public class DraugrStateMachine : AIStateMachine
         if (isFrozen == false)
         {
             // Create object at arrow position, and push the object towards the player
-            GameObject arrowController = Instantiate(GameManager.Instance.EnvrionmentPrefabs[EnvironmentPrefab.Draugr_arrow]) as GameObject;
+            GameObject arrowController = Instantiate(GameManager.Instance.EnvironmentPrefabs[EnvironmentPrefab.Draugr_arrow]) as GameObject;
             // The arrow spawns half a unit toward the player so it starts outside the Draugr's own
             // collider.
             arrowController.transform.position = transform.position + position * 0.5f;

@@ -40,7 +40,7 @@ public abstract class Enemy : Entity
 	protected void AddToGameManager() // For all derived types of Enemy and not for drained entities
 	{
 		GameManager.Instance.AddEnemyToList(this);
-		player = false;
+		isPlayer = false;
 	}
 
 	public void Burn()

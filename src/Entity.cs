@@ -30,7 +30,7 @@ public abstract class Entity : MonoBehaviour
     protected Material originalMaterial;
     protected List<Component> runeComponents;
     protected Transform healthBarHolder;
-    protected bool player;
+    protected bool isPlayer;
     public bool flameableImmune;
     public bool lavaImmune;
     public bool meteorImmune;
@@ -113,7 +113,7 @@ public abstract class Entity : MonoBehaviour
         if (shadow == null)
         {
             // Made once and kept as a child, so later direction changes only move and rescale it.
-            shadow = Instantiate(GameManager.Instance.EnvrionmentPrefabs[EnvironmentPrefab.DropShadow], transform);
+            shadow = Instantiate(GameManager.Instance.EnvironmentPrefabs[EnvironmentPrefab.DropShadow], transform);
         }
         Vector2 offset = verticalShadowOffset;
         Vector2 scale = verticalShadowScale;

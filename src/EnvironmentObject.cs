@@ -42,7 +42,7 @@ public abstract class EnvironmentObject : MonoBehaviour
         {
             if (shadow == null)
             {
-                shadow = Instantiate(GameManager.Instance.EnvrionmentPrefabs[EnvironmentPrefab.DropShadow], transform);
+                shadow = Instantiate(GameManager.Instance.EnvironmentPrefabs[EnvironmentPrefab.DropShadow], transform);
             }
 
             Rect textureRect = GetComponent<SpriteRenderer>().sprite.textureRect;

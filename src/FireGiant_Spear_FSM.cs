@@ -107,7 +107,7 @@ public class FireGiant_Spear_FSM : AIStateMachine
         tarPos = new Vector3(tarPos.x - transform.position.x, tarPos.y - transform.position.y, player.transform.position.z);
         tarPos.Normalize();
 
-        mySpear = Instantiate(GameManager.Instance.EnvrionmentPrefabs[EnvironmentPrefab.Surtr_Spear]);
+        mySpear = Instantiate(GameManager.Instance.EnvironmentPrefabs[EnvironmentPrefab.Surtr_Spear]);
 
         mySpear.transform.position = transform.position;
         mySpear.GetComponent<ArrowObject>().Direction = tarPos;

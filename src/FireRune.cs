@@ -139,7 +139,7 @@ public class FireRune : BaseRune
         }
     }
 
-    public override void Initalize()
+    public override void Initialize()
     {
         base.Start();
 

@@ -125,7 +125,7 @@ public class GameManager : MonoBehaviour {
         }
     }
 
-    public Dictionary<EnvironmentPrefab, GameObject> EnvrionmentPrefabs {
+    public Dictionary<EnvironmentPrefab, GameObject> EnvironmentPrefabs {
         set {
             environmentPrefabs = value;
         }

@@ -91,8 +91,8 @@ public class IceRune : BaseRune {
     /// <summary>
     /// Function to assign default values to the rune
     /// </summary>
-    public override void Initalize() {
-        // Calls base.Start rather than base.Initalize.
+    public override void Initialize() {
+        // Calls base.Start rather than base.Initialize.
         base.Start();
         freezeTimeAmount = 4f;
         icePrefab = Resources.Load("Prefabs/Spells/IceBlast") as GameObject;

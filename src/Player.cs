@@ -83,7 +83,7 @@ public class Player : Entity
         GameManager.Instance.Player = this.gameObject;
         invulnTimer = 0;
         invulnDuration = 15;
-        player = true;
+        isPlayer = true;
         originalPosition = transform.position;
     }
 

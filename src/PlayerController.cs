@@ -205,7 +205,7 @@ public class PlayerController : MonoBehaviour
 
         foreach (var item in allRunes.Values)
         {
-            item.Initalize();
+            item.Initialize();
         }
     }
 
