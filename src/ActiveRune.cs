@@ -35,7 +35,7 @@ public class ActiveRune : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
 
     public bool IsActive { get; set; }
 
-    private PlayerController playerObj;
+    private PlayerController playerController;
 
     /// <summary>
     /// Sprites are indexed by the RuneType integer value, so their load order must match the enum.
@@ -62,7 +62,7 @@ public class ActiveRune : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
     }
 
     private void Start() {
-        playerObj = GameManager.Instance.Player.GetComponent<PlayerController>();
+        playerController = GameManager.Instance.Player.GetComponent<PlayerController>();
     }
 
     /// <summary>
@@ -164,19 +164,19 @@ public class ActiveRune : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
         // The cooldown source is chosen by this object's name; unknown names show an empty fill.
         switch (transform.name) {
             case "Fire":
-                val = playerObj.FireRuneCooldown;
+                val = playerController.FireRuneCooldown;
                 break;
             case "Protection":
-                val = playerObj.ProtectionRuneCooldown;
+                val = playerController.ProtectionRuneCooldown;
                 break;
             case "Destruction":
-                val = playerObj.DestructionRuneCooldown;
+                val = playerController.DestructionRuneCooldown;
                 break;
             case "Leech":
-                val = playerObj.LeechRuneCooldown;
+                val = playerController.LeechRuneCooldown;
                 break;
             case "Ice":
-                val = playerObj.IceRuneCooldown;
+                val = playerController.IceRuneCooldown;
                 break;
 
             default:

@@ -3,7 +3,7 @@ public class AlgizPickup : RunePickup
     protected override void Awake()
     {
         base.Awake();
-        name = "Defense";
+        runeName = "Defense";
         // Runs after base.Awake so these values replace whatever the base sets.
         type = RuneType.Algiz;
     }

@@ -12,7 +12,7 @@ public class AttackRune : BaseRune
         // Initialize runs the parent Start so timers and player references are set up before first
         // use.
         base.Start(); //Needed for initalizing the inital timers in the parent class
-        freezeTimeAmount = 4;
+        freezeTimeAmount = Constants.DESTRUCTION_FREEZE_TIME;
 
         destructionPrefab = Resources.Load("Prefabs/Spells/DestructionBlast") as GameObject;
         print("Initialized Destruction Rune");
@@ -33,7 +33,7 @@ public class AttackRune : BaseRune
             if(destructionBlast == null)
             {
                 isSpellCasting = true;
-                StartCoroutine(GameManager.Instance.MainCamera.GetComponent<CameraController>().ShakeCamera(5, 0.05f, 13));
+                StartCoroutine(GameManager.Instance.MainCamera.GetComponent<CameraController>().ShakeCamera(Constants.AMOUNT_OF_SHAKES, Constants.SHAKE_AMOUNT, Constants.SHAKE_SPEED));
                 ArtManager.Instance.SetParticleEffect(ParticleEffect.Destruction_system, transform.position, MaterialRef.None);
 
                 destructionPrefab = Resources.Load("Prefabs/Spells/DestructionBlast") as GameObject;
@@ -71,7 +71,7 @@ public class AttackRune : BaseRune
         base.Start();
         // Cooldown total is set after base.Start has already copied the old total into
         // cooldownRemaining.
-        cooldownTotal = 10;
+        cooldownTotal = Constants.DESTRUCTIONRUNE_COOLDOWN;
     }
     protected override void Update()
     {

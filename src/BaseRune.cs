@@ -28,7 +28,7 @@ public abstract class BaseRune : MonoBehaviour
 
     public abstract void Initialize();
 
-    protected float freezeTimeAmount = 4f;
+    protected float freezeTimeAmount = Constants.FREEZE_TIME_DURATION;
 
     private float runeOnCooldownSoundTimer;
 
@@ -76,7 +76,7 @@ public abstract class BaseRune : MonoBehaviour
     {
         if(main!=null)
         {
-            StartCoroutine(main.GetComponent<CameraController>().FadeVignette(start: 0.5f, end: 0));
+            StartCoroutine(main.GetComponent<CameraController>().FadeVignette(start: Constants.CASTING_VIG_INTENSITY, end: 0));
         }
         
         isCoolingDown = true;
@@ -94,7 +94,7 @@ public abstract class BaseRune : MonoBehaviour
         {
             if (main != null)
             {
-                StartCoroutine(main.GetComponent<CameraController>().FadeVignette(start: 0, end: 0.5f));
+                StartCoroutine(main.GetComponent<CameraController>().FadeVignette(start: 0, end: Constants.CASTING_VIG_INTENSITY));
             }
 
             playerScript.Animator.Play("SpellCast");

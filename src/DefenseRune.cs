@@ -26,7 +26,7 @@ public class DefenseRune : BaseRune
     {
         base.Start();
 
-        freezeTimeAmount = 3f;
+        freezeTimeAmount = Constants.DEFENSE_FREEZE_TIME;
 
         // The path is loaded as spelled here, so the resource must keep this exact name.
         shieldPrefab = Resources.Load("Prefabs/Spells/Sheild") as GameObject;
@@ -60,7 +60,7 @@ public class DefenseRune : BaseRune
     protected override void Start()
     {
         base.Start();
-        cooldownTotal = 6f;
+        cooldownTotal = Constants.DEFENSERUNE_COOLDOWN;
     }
 
     protected override void Update()
@@ -149,7 +149,7 @@ public class DefenseRune : BaseRune
     /// </summary>
     IEnumerator ShieldCheck()
     {
-        yield return new WaitForSeconds(5);
+        yield return new WaitForSeconds(Constants.DEFENSE_RUNE_DURATION);
         isShieldActive = false;
         playerScript.BlockAttack = false;
     }

@@ -79,7 +79,7 @@ public class DestructionBlastScript : MonoBehaviour
             {
                 if (col.GetComponent<Entity>() != null)
                 {
-                    col.GetComponent<Entity>().ChangeHealth(-35, false);
+                    col.GetComponent<Entity>().ChangeHealth(-Constants.DESTRUCTIONRUNE_DAMAGE, false);
                 }
             }
 

@@ -79,8 +79,7 @@ public class DrainParticles : MonoBehaviour
 			{
 				if (energyCloud[i].position.y != nextPoint.y)
 				{
-					Vector2 NextPos = Vector2.Lerp(pos, nextPoint, 1);
-					energyCloud[i].position = NextPos;
+					energyCloud[i].position = Vector2.Lerp(pos, nextPoint, 1);
 					system.SetParticles(energyCloud, particleCount);
 					
 				}

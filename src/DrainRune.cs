@@ -54,7 +54,7 @@ public class DrainRune : BaseRune
     {
         base.Start();
 
-        freezeTimeAmount = 6f;
+        freezeTimeAmount = Constants.DRAIN_FREEZE_TIME;
 
         snakePrefab = Resources.Load("Prefabs/Spells/DrainSnake") as GameObject;
         Debug.Log("Initialized Drain rune");
@@ -62,7 +62,6 @@ public class DrainRune : BaseRune
 
     public void DrainInit(Vector3 position, Vector3 facing, Vector3 target)
     {
-        Vector3 pos = playerController.transform.position + playerController.facingDirection;
         drainSnake = Instantiate(snakePrefab, position, Quaternion.identity);
         drainSnake.GetComponent<DrainSnake>().parent = this;
         drainSnake.GetComponent<DrainSnake>().SetDirection(facing);
@@ -81,7 +80,7 @@ public class DrainRune : BaseRune
     protected override void Start()
     {
         base.Start();
-        cooldownTotal = 7f;
+        cooldownTotal = Constants.DRAINRUNE_COOLDOWN;
     }
 
     /// <summary>

@@ -14,7 +14,7 @@ public class DrainSnake : MonoBehaviour
     private bool hitEnemy = false;
     private bool isReversing = false;
     private Entity victim;
-    private int drainAmount = 30;
+    private int drainAmount = Constants.DRAIN_AMOUNT;
     public Vector3 Target { get; set; }
     private Vector3 originalPos;
 
@@ -61,7 +61,6 @@ public class DrainSnake : MonoBehaviour
     {
         // The spawn position is recorded so OnTriggerEnter2D can ignore the caster standing there.
         originalPos = transform.position;
-        PlayerController playerCont = GameManager.Instance.Player.GetComponent<PlayerController>();
 
         audioSource = GetComponent<AudioSource>();
 

@@ -79,12 +79,12 @@ public class FireBlastScript : MonoBehaviour
                 if (attackEntity.GetComponent<Draugr>() != null)
                 {
                     attackEntity.Burn();
-                    attackEntity.ChangeHealth(-999, false);
+                    attackEntity.ChangeHealth(Constants.FIRERUNE_DAMAGE_DRAUGR, false);
                 }
                 //if this entity is immune to flame damage do nothing
                 else if (!attackEntity.flameableImmune)
                 {
-                    attackEntity.ChangeHealth(-30, false);
+                    attackEntity.ChangeHealth(Constants.FIRERUNE_DAMAGE, false);
                     attackEntity.Burn();
                 }
             }
@@ -99,9 +99,9 @@ public class FireBlastScript : MonoBehaviour
         Vector2 initialPosition = transform.position;
 
         // The blast travels to the target in about one real second.
-        for(float i = 0; i <= 1.0f; i += Time.unscaledDeltaTime)
+        for(float i = 0; i <= Constants.FIREBLAST_TIME_TO_TRAVEL; i += Time.unscaledDeltaTime)
         {
-            transform.position = Vector2.Lerp(initialPosition, targetPosition, (i / 1.0f));
+            transform.position = Vector2.Lerp(initialPosition, targetPosition, (i / Constants.FIREBLAST_TIME_TO_TRAVEL));
             ArtManager.Instance.SetParticleEffect(ParticleEffect.Smoke_system, this.gameObject.transform.position, MaterialRef.None);
             ArtManager.Instance.SetParticleEffect(ParticleEffect.FireBlast, this.gameObject.transform.position, MaterialRef.None);
             yield return new WaitForSecondsRealtime(Time.unscaledDeltaTime);
@@ -116,7 +116,7 @@ public class FireBlastScript : MonoBehaviour
         yield return new WaitUntil(delegate { return !UIManager.Instance.Paused; });
         ArtManager.Instance.AttachParticleEffect(ParticleEffect.Fireblast_start, this.gameObject, MaterialRef.None);
         SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.FireRuneBlast }, 1.0f, audioSource, true, false);
-        yield return new WaitForSecondsRealtime(0.2f);
+        yield return new WaitForSecondsRealtime(Constants.FIRERUNE_DELAY);
         StartCoroutine(WaitToVacuum());
         StartCoroutine(Move(target));
     }
@@ -124,7 +124,7 @@ public class FireBlastScript : MonoBehaviour
     private IEnumerator WaitToVacuum()
     {
         yield return new WaitUntil(delegate { return !UIManager.Instance.Paused; });
-        yield return new WaitForSecondsRealtime(0.6f);
+        yield return new WaitForSecondsRealtime(Constants.FIRERUNE_VACUUM_DELAY);
         SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.FireRuneVacuum1 }, 1.0f, null, true, true);
     }
 

@@ -49,25 +49,25 @@ public class FireRune : BaseRune
                         direction = Vector3.up;
                         facingDirection = 0;
                         fireBlast.transform.position = transform.position + Vector3.up;
-                        fireBlastScript.Target = transform.position + Vector3.up * 7;
+                        fireBlastScript.Target = transform.position + Vector3.up * Constants.FIRERUNE_DISTANCE;
                         break;
                     case Direction.DOWN:
                         direction = Vector3.down;
                         facingDirection = 2;
                         fireBlast.transform.position = transform.position + Vector3.down;
-                        fireBlastScript.Target = transform.position + Vector3.down * 7;
+                        fireBlastScript.Target = transform.position + Vector3.down * Constants.FIRERUNE_DISTANCE;
                         break;
                     case Direction.LEFT:
                         direction = Vector3.left;
                         facingDirection = 3;
                         fireBlast.transform.position = transform.position + Vector3.left;
-                        fireBlastScript.Target = transform.position + Vector3.left * 7;
+                        fireBlastScript.Target = transform.position + Vector3.left * Constants.FIRERUNE_DISTANCE;
                         break;
                     case Direction.RIGHT:
                         direction = Vector3.right;
                         facingDirection = 1;
                         fireBlast.transform.position = transform.position + Vector3.right;
-                        fireBlastScript.Target = transform.position + Vector3.right * 7;
+                        fireBlastScript.Target = transform.position + Vector3.right * Constants.FIRERUNE_DISTANCE;
                         break;
                     default:
                         break;
@@ -89,7 +89,7 @@ public class FireRune : BaseRune
     protected override void Start()
     {
         base.Start();
-        cooldownTotal = 10;
+        cooldownTotal = Constants.FIRERUNE_COOLDOWN;
     }
 
     protected override void Update()
@@ -143,7 +143,7 @@ public class FireRune : BaseRune
     {
         base.Start();
 
-        freezeTimeAmount = 6f;
+        freezeTimeAmount = Constants.FIRERUNE_FREEZE_TIME;
 
         firePrefab = Resources.Load("Prefabs/Spells/FireBlast") as GameObject;
         print("Initalized Fire Rune");

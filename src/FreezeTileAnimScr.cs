@@ -47,27 +47,27 @@ public class FreezeTileAnimScr : MonoBehaviour
     IEnumerator SetShortFreeze (int frame)
     {
         // The enum member name is used as the shader property name.
-        string targetPoint = FreezeFrame._IceRange0.ToString();
+        string iceRangeName = FreezeFrame._IceRange0.ToString();
 
         switch (frame)
         {
             case 0:
-                targetPoint = FreezeFrame._IceRange0.ToString();
+                iceRangeName = FreezeFrame._IceRange0.ToString();
                 break;
             case 1:
-                targetPoint = FreezeFrame._IceRange1.ToString();
+                iceRangeName = FreezeFrame._IceRange1.ToString();
                 break;
             case 2:
-                targetPoint = FreezeFrame._IceRange2.ToString();
+                iceRangeName = FreezeFrame._IceRange2.ToString();
                 break;
             case 3:
-                targetPoint = FreezeFrame._IceRange3.ToString();
+                iceRangeName = FreezeFrame._IceRange3.ToString();
                 break;
             case 4:
-                targetPoint = FreezeFrame._IceRange4.ToString();
+                iceRangeName = FreezeFrame._IceRange4.ToString();
                 break;
             case 5:
-                targetPoint = FreezeFrame._IceRange5.ToString();
+                iceRangeName = FreezeFrame._IceRange5.ToString();
                 break;
         }
         float t = 0f;  
@@ -77,7 +77,7 @@ public class FreezeTileAnimScr : MonoBehaviour
         while (t < 12f)
         {
             // Start must have run before BeginFreeze so that mat is set.
-            mat.SetFloat(targetPoint, curve.Evaluate(t));
+            mat.SetFloat(iceRangeName, curve.Evaluate(t));
             t += Time.unscaledDeltaTime;
             yield return null;
         }
@@ -97,41 +97,41 @@ public class FreezeTileAnimScr : MonoBehaviour
         switch (frame)
         {
             case 0:
-                var V0X = Shader.GetGlobalVector(FreezeShaderPoints._Point0.ToString());
-                V0X.x = 0;
-                V0X.y = 0;
-                Shader.SetGlobalVector(FreezeShaderPoints._Point0.ToString(), V0X);
+                var point0XY = Shader.GetGlobalVector(FreezeShaderPoints._Point0.ToString());
+                point0XY.x = 0;
+                point0XY.y = 0;
+                Shader.SetGlobalVector(FreezeShaderPoints._Point0.ToString(), point0XY);
 
                 break;
             case 1:
-                var V0Y = Shader.GetGlobalVector(FreezeShaderPoints._Point0.ToString());
-                V0Y.z = 0;
-                V0Y.w = 0;
-                Shader.SetGlobalVector(FreezeShaderPoints._Point0.ToString(), V0Y);
+                var point0ZW = Shader.GetGlobalVector(FreezeShaderPoints._Point0.ToString());
+                point0ZW.z = 0;
+                point0ZW.w = 0;
+                Shader.SetGlobalVector(FreezeShaderPoints._Point0.ToString(), point0ZW);
                 break;
             case 2:
-                var V1X = Shader.GetGlobalVector(FreezeShaderPoints._Point1.ToString());
-                V1X.x = 0;
-                V1X.y = 0;
-                Shader.SetGlobalVector(FreezeShaderPoints._Point1.ToString(), V1X);
+                var point1XY = Shader.GetGlobalVector(FreezeShaderPoints._Point1.ToString());
+                point1XY.x = 0;
+                point1XY.y = 0;
+                Shader.SetGlobalVector(FreezeShaderPoints._Point1.ToString(), point1XY);
                 break;
             case 3:
-                var V1Y = Shader.GetGlobalVector(FreezeShaderPoints._Point1.ToString());
-                V1Y.z = 0;
-                V1Y.w = 0;
-                Shader.SetGlobalVector(FreezeShaderPoints._Point1.ToString(), V1Y);
+                var point1ZW = Shader.GetGlobalVector(FreezeShaderPoints._Point1.ToString());
+                point1ZW.z = 0;
+                point1ZW.w = 0;
+                Shader.SetGlobalVector(FreezeShaderPoints._Point1.ToString(), point1ZW);
                 break;
             case 4:
-                var V2X = Shader.GetGlobalVector(FreezeShaderPoints._Point2.ToString());
-                V2X.x = 0;
-                V2X.y = 0;
-                Shader.SetGlobalVector(FreezeShaderPoints._Point2.ToString(), V2X);
+                var point2XY = Shader.GetGlobalVector(FreezeShaderPoints._Point2.ToString());
+                point2XY.x = 0;
+                point2XY.y = 0;
+                Shader.SetGlobalVector(FreezeShaderPoints._Point2.ToString(), point2XY);
                 break;
             case 5:
-                var V2Y = Shader.GetGlobalVector(FreezeShaderPoints._Point2.ToString());
-                V2Y.z = 0;
-                V2Y.w = 0;
-                Shader.SetGlobalVector(FreezeShaderPoints._Point2.ToString(), V2Y);
+                var point2ZW = Shader.GetGlobalVector(FreezeShaderPoints._Point2.ToString());
+                point2ZW.z = 0;
+                point2ZW.w = 0;
+                Shader.SetGlobalVector(FreezeShaderPoints._Point2.ToString(), point2ZW);
                 break;
         }
     }

@@ -6,7 +6,7 @@ public class HagalazPickup : RunePickup
     {
         base.Awake();
         // Sets the spell name and rune type on top of the base setup.
-        name = "Destruction";
+        runeName = "Destruction";
         type = RuneType.Hagalaz;
     }
 }

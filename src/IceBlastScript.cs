@@ -143,7 +143,7 @@ public class IceBlastScript : MonoBehaviour {
     private IEnumerator WaitForBlast() {
         // The blast stays active for 1.5 seconds before casting ends and new contacts stop
         // freezing.
-        yield return new WaitForSeconds(1.5f);
+        yield return new WaitForSeconds(Constants.ICERUNE_LENGTH);
         SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.IceFlyingSound }, 1f, audioSource, true, false);
         EndCasting();
     }

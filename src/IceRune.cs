@@ -12,7 +12,7 @@ public class IceRune : BaseRune {
     private GameObject icePrefab;
     private GameObject iceBlast;
     private AudioSource audioSource;
-    private bool isCouroutineRunning;
+    private bool isCoroutineRunning;
     private float timer = 1;
 
     // casts the ice rune when the user clicks
@@ -26,7 +26,7 @@ public class IceRune : BaseRune {
         if (playerController.Moving == false) {
             isSpellCasting = true;
             icePrefab = Resources.Load("Prefabs/Spells/IceBlast") as GameObject;
-            iceBlast = Instantiate(icePrefab, playerController.transform.position, Quaternion.identity) as GameObject;
+            iceBlast = Instantiate(icePrefab, playerController.transform.position, Quaternion.identity);
             // Kept inactive so the blast's Start, and with it the freeze, runs only when Update
             // activates it.
             iceBlast.SetActive(false);
@@ -54,7 +54,7 @@ public class IceRune : BaseRune {
     /// </summary>
     protected override void Start() {
         base.Start();
-        cooldownTotal = 3;
+        cooldownTotal = Constants.ICERUNE_COOLDOWN;
     }
 
     // Update is called once per frame
@@ -63,7 +63,7 @@ public class IceRune : BaseRune {
         base.Update();
 
         // The coroutine flag stops a second Casting coroutine while one is waiting.
-        if(isSpellCasting == true && isCouroutineRunning == false && iceBlast != null) {
+        if(isSpellCasting == true && isCoroutineRunning == false && iceBlast != null) {
             iceBlast.SetActive(true);
             StartCoroutine(Casting(timer));
         }
@@ -78,10 +78,10 @@ public class IceRune : BaseRune {
     /// </summary>
     /// <param name="time"> The duration of the casting</param>
     private IEnumerator Casting(float time) {
-        isCouroutineRunning = true;   
+        isCoroutineRunning = true;   
         yield return new WaitForSeconds(time);
         canSpellActivate = true;
-        isCouroutineRunning = false;
+        isCoroutineRunning = false;
     }
 
     private void SendAnimInfo() {
@@ -94,7 +94,7 @@ public class IceRune : BaseRune {
     public override void Initialize() {
         // Calls base.Start rather than base.Initialize.
         base.Start();
-        freezeTimeAmount = 4f;
+        freezeTimeAmount = Constants.ICERUNE_FREEZE_TIME;
         icePrefab = Resources.Load("Prefabs/Spells/IceBlast") as GameObject;
         print("Initalized Ice Rune");
     }

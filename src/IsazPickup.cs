@@ -6,7 +6,7 @@ public class IsazPickup : RunePickup
     {
         base.Awake();
         // Sets the spell name and rune type on top of the base setup.
-        name = "IceBlast";
+        runeName = "IceBlast";
         type = RuneType.Isaz;
     }
 }

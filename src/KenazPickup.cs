@@ -7,7 +7,7 @@ public class KenazPickup : RunePickup
     protected override void Awake()
     {
         base.Awake();
-        name = "FireBlast";
+        runeName = "FireBlast";
         // The fire blast pickup is tagged with the Sowilo rune type.
         type = RuneType.Sowilo;
     }

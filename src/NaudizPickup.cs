@@ -8,7 +8,7 @@ public class NaudizPickup : RunePickup
     protected override void Awake()
     {
         base.Awake();
-        name = "Drain";
+        runeName = "Drain";
         type = RuneType.Naudiz;
     }
 

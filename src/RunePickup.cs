@@ -10,7 +10,7 @@ public abstract class RunePickup : EnvironmentObject
     protected Vector3 playerPos;
     protected Animator animator;
     protected Vector3 pos;
-    protected string name;
+    protected string runeName;
     protected RuneType type;
     protected Sprite startSprite;
     protected bool runeAdded;
@@ -59,7 +59,7 @@ public abstract class RunePickup : EnvironmentObject
         {
             // Set before the journal and tutorial calls so the rune is added only once per pickup.
             runeAdded = true;
-            playerController.AddRune(name, type);
+            playerController.AddRune(runeName, type);
             // Open paths are rechecked right after the rune is added, since the new rune may
             // change which routes are passable.
             GameManager.Instance.CheckOpenPaths();
