@@ -67,7 +67,7 @@ public class AIStateMachine : MonoBehaviour
     // The distance the enemy must be within to hear the player
     protected float soundRange = 3.0f;
     // Damage dealt to the player
-    protected float attackDamage = -10f;
+    protected float attackDamage = Constants.DAMAGE;
 
     // Marks if a code block is being run
     protected bool isCoroutineRunning = false;
@@ -151,7 +151,7 @@ public class AIStateMachine : MonoBehaviour
         FrozenParticlesPrefab = Resources.Load("Prefabs/Spells/FrozenEffect") as GameObject;
 
         // Creat effect
-        FrozenParticles = Instantiate(FrozenParticlesPrefab, transform.position, Quaternion.identity) as GameObject;
+        FrozenParticles = Instantiate(FrozenParticlesPrefab, transform.position, Quaternion.identity);
         // The effect is parented so it follows the enemy, and it gets destroyed along with it.
         FrozenParticles.transform.parent = this.transform;
 
@@ -178,7 +178,7 @@ public class AIStateMachine : MonoBehaviour
     protected void FixedUpdate()
     {
         // Disable check
-        if (Vector2.Distance(this.transform.position, GameManager.Instance.Player.transform.position) > 6)
+        if (Vector2.Distance(this.transform.position, GameManager.Instance.Player.transform.position) > Constants.PROCESS_RANGE)
         {
             // This returns before the dead branch, so an enemy that dies out of range only plays
             // its death animation once the player comes within 6 units.
@@ -321,16 +321,16 @@ public class AIStateMachine : MonoBehaviour
         if (isCoroutineRunning == false)
         {
             // Get distance
-            float distanceSquared = Vector3.Distance(player.transform.position, this.transform.position);
+            float distance = Vector3.Distance(player.transform.position, this.transform.position);
 
             // We need to move closer if too far
-            if (distanceSquared > 1)
+            if (distance > 1)
             {
                 // Reset state
                 ChangeState(State.SPOTTED);
             }
             // Check whether we are in attackable range already or not
-            else if (distanceSquared <= 1)
+            else if (distance <= 1)
             {
                 // Align direction
                 DirectionCheck(player.transform.position);
@@ -349,13 +349,13 @@ public class AIStateMachine : MonoBehaviour
         target = new Vector3((int)player.transform.position.x, (int)player.transform.position.y, (int)player.transform.position.z);
         // The target is floored to whole grid coordinates. For example, a player at (3.7, 2.2)
         // becomes (3, 2), so the distance is measured to the tile, not to the player.
-        float distanceSquared = Vector2.Distance(this.transform.position, target);
+        float distance = Vector2.Distance(this.transform.position, target);
 
         // Start chasing
         if (myPath.Count == 0)
         {
             // Double check distance
-            if (distanceSquared > 1)
+            if (distance > 1)
             {
                 // The path is built this frame and followed on a later FixedUpdate through the
                 // MoveToTarget branch.
@@ -530,10 +530,10 @@ public class AIStateMachine : MonoBehaviour
         if (causeRecoil)
         {
             // Perform raycast on opposite direction
-            Vector3 reverseDirection = new Vector3(transform.position.x - facingDirection.x, transform.position.y - facingDirection.y, transform.position.z);
+            Vector3 recoilPosition = new Vector3(transform.position.x - facingDirection.x, transform.position.y - facingDirection.y, transform.position.z);
 
             // Check for valid node
-            bool occupied = GameManager.Instance.IsMapNodeOccupied(reverseDirection);
+            bool occupied = GameManager.Instance.IsMapNodeOccupied(recoilPosition);
 
             // Make sure the animator is in the idle animation already
             if (isAttacking == false || (animator.GetCurrentAnimatorStateInfo(0).IsName("Attack")))
@@ -549,7 +549,7 @@ public class AIStateMachine : MonoBehaviour
                     myPath.Clear();
 
                     // Wait
-                    StartCoroutine(RecoilDelay(3f, reverseDirection));
+                    StartCoroutine(RecoilDelay(3f, recoilPosition));
                 }
             }
         }
@@ -687,7 +687,7 @@ public class AIStateMachine : MonoBehaviour
             {
                 // Set the target to the next spot in our path
                 // We keep a minimum distance for the upper bound in order to not stutter move
-                if (distDelta < (float)0.1)
+                if (distDelta < 0.1f)
                 {
                     // Set our position as the nearest node to make sure we don't accumulate inaccuracies
                     transform.position = new Vector3((int)moveTo.x, (int)moveTo.y, moveTo.z);
@@ -721,10 +721,10 @@ public class AIStateMachine : MonoBehaviour
                         velocity *= Time.timeScale;
 
                         // Convert to vec2
-                        Vector2 R2Pos = (Vector2)this.transform.position;
+                        Vector2 R2Pos = this.transform.position;
 
                         // Move towards the next node
-                        transform.position = Vector2.SmoothDamp((Vector2)this.transform.position, R2Pos + facingDirection, ref velocity, 0.1f, speed, Time.deltaTime);
+                        transform.position = Vector2.SmoothDamp(this.transform.position, R2Pos + facingDirection, ref velocity, 0.1f, speed, Time.deltaTime);
 
                         // If the path is invalid, reset state
                         if (pathInterrupted == true)
@@ -1213,7 +1213,7 @@ public class AIStateMachine : MonoBehaviour
         FrozenParticles.SetActive(true);
 
         // Wait
-        yield return new WaitForSeconds(6f);
+        yield return new WaitForSeconds(Constants.FREEZE_EFFECT_DURATION);
 
         // Reset
         DeFreezeAnim();

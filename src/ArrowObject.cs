@@ -12,7 +12,7 @@ public class ArrowObject : MonoBehaviour
     {
         // Awake sets these defaults; a spawner has to set its own values after creation, and
         // Direction and DamageAmount start at zero.
-        KillTime = 5f;
+        KillTime = Constants.DEFAULT_ARROW_DESTROY_TIME;
         StickToPlayer = true;
         IsFlying = true;
 
@@ -27,7 +27,7 @@ public class ArrowObject : MonoBehaviour
             Vector2 position = transform.position;
             // Moves 10 units per second per unit of Direction, so Direction should be normalized
             // for a steady speed.
-            position += Direction * Time.deltaTime * 10;
+            position += Direction * Time.deltaTime * Constants.DRAUGR_ARROW_VELOCITY;
 
             // The forward is the negated step, so the sprite's up axis points backward along the
             // flight.

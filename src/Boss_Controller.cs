@@ -16,7 +16,7 @@ public class Boss_Controller : MonoBehaviour
 
     private List<Vector3> enemySpawnCoordList;
     private bool isBossStarted;
-    private bool isZoneMeteorZone;
+    private bool meteorZonesCreated;
     private bool isBossFinished;
     private int waveIndex;
     private bool isWaveClear = true;
@@ -131,11 +131,11 @@ public class Boss_Controller : MonoBehaviour
                         spawnPos = enemySpawnCoordList[Random.Range(0, enemySpawnCoordList.Count)];
                     }
 
-                    GameObject spiderClone = Instantiate(waveList[waveIndex].enemyType[i], spawnPos, Quaternion.identity);
-                    spiderClone.AddComponent<Boss_Enemy_Script>().controller = this;
-                    livingEnemyList.Add(spiderClone.GetComponent<Enemy>());
+                    GameObject enemyClone = Instantiate(waveList[waveIndex].enemyType[i], spawnPos, Quaternion.identity);
+                    enemyClone.AddComponent<Boss_Enemy_Script>().controller = this;
+                    livingEnemyList.Add(enemyClone.GetComponent<Enemy>());
 
-                    UIManager.Instance.CreateHealthBar(spiderClone.GetComponent<Entity>());
+                    UIManager.Instance.CreateHealthBar(enemyClone.GetComponent<Entity>());
                 }
 
                 Debug.Log($"Spawning {waveList[waveIndex].enemyCount[i]} of {waveList[waveIndex].enemyType[i].name}");
@@ -178,7 +178,7 @@ public class Boss_Controller : MonoBehaviour
 
             // Meteor zones are created only once for the whole fight, on the first wave that asks
             // for them.
-            if (waveList[waveIndex].hasMeteors && !isZoneMeteorZone)
+            if (waveList[waveIndex].hasMeteors && !meteorZonesCreated)
             {
                 // Generate spawns for the meteor zones, activated later on in their scripts
                 foreach (Vector3 spawn in enemySpawnCoordList)
@@ -186,7 +186,7 @@ public class Boss_Controller : MonoBehaviour
                     GameManager.Instance.meteorZones.Add(Instantiate(GameManager.Instance.meteorSpawnLocation, spawn, Quaternion.identity));
                 }
 
-                isZoneMeteorZone = true;
+                meteorZonesCreated = true;
             }            
 
             yield return new WaitForSeconds(waveList[waveIndex].delay);

@@ -21,7 +21,7 @@ public class Draugr : Enemy
         SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.DraugrMeleeDeath }, 0.2f, Audio);
 
         // Destroy ourselvse
-        Destroy(this.gameObject, 1.3f);
+        Destroy(this.gameObject, Constants.DEATH_DELAY);
 
         // Drop a health pickup on death
         if (IsDead)
@@ -85,7 +85,7 @@ public class Draugr : Enemy
         if (IsDead == false && canAttack == true)
         {
             // Check if we are poised to attack
-            target.ChangeHealth(-10, true);
+            target.ChangeHealth(Constants.DRAUGR_DAMAGE, true);
         }
     }
 
@@ -118,6 +118,6 @@ public class Draugr : Enemy
         FSM = this.gameObject.AddComponent<DraugrStateMachine>();
 
         // Default members
-        maxHealth = 75;
+        maxHealth = Constants.DRAUGR_HEALTH;
     }
 }

@@ -199,23 +199,23 @@ public class DraugrStateMachine : AIStateMachine
     /// <summary>
     /// Create an arrow transform that moves in the direction from the Draugr up to the player.
     /// </summary>
-    /// <param name="position">Position of the player to fire at</param>
+    /// <param name="direction">Direction from the Draugr to the player to fire at</param>
     /// <returns>Does not return a value.</returns>
-    private void CreateArrow(Vector3 position)
+    private void CreateArrow(Vector3 direction)
     {
         // Check for ice cast
         if (isFrozen == false)
         {
             // Create object at arrow position, and push the object towards the player
-            GameObject arrowController = Instantiate(GameManager.Instance.EnvironmentPrefabs[EnvironmentPrefab.Draugr_arrow]) as GameObject;
+            GameObject arrowController = Instantiate(GameManager.Instance.EnvironmentPrefabs[EnvironmentPrefab.Draugr_arrow]);
             // The arrow spawns half a unit toward the player so it starts outside the Draugr's own
             // collider.
-            arrowController.transform.position = transform.position + position * 0.5f;
+            arrowController.transform.position = transform.position + direction * 0.5f;
 
             // Pass in the position to the projectile
-            arrowController.GetComponent<ArrowObject>().Direction = position;
+            arrowController.GetComponent<ArrowObject>().Direction = direction;
             // Arrow damage is fixed at -10, the same as melee.
-            arrowController.GetComponent<ArrowObject>().DamageAmount = -10;
+            arrowController.GetComponent<ArrowObject>().DamageAmount = Constants.DRAUGR_DAMAGE;
 
             // Return animation state back to normal
             animator.SetTrigger("FireArrow");

@@ -13,7 +13,7 @@ public abstract class Enemy : Entity
 	/// <summary>
 	/// Negative, matching the signed delta passed to ChangeHealth.
 	/// </summary>
-	protected float attackDamage = -10;
+	protected float attackDamage = Constants.DAMAGE;
 	float volume = 1f;
 
 	public AudioSource Audio { get; set; }
@@ -50,7 +50,7 @@ public abstract class Enemy : Entity
 		if (!startedBurning)
 		{
 			startedBurning = true;
-			StartCoroutine(Burning(3));
+			StartCoroutine(Burning(Constants.BURNING_TICKS));
 		}
     }
 
@@ -62,7 +62,7 @@ public abstract class Enemy : Entity
 		for (int i = 0; i < ticks; i++)
 		{
 			// Three ticks at 0.75 real seconds deal 30 damage over 2.25 s, even while paused.
-			yield return new WaitForSecondsRealtime(.75f);
+			yield return new WaitForSecondsRealtime(Constants.BURNING_TICK_TIMER);
       
 
 			// Wolf is checked before Draugr. Other enemies burn without a sound.
@@ -74,7 +74,7 @@ public abstract class Enemy : Entity
 			{
 				SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.DraugrSpellDamage }, volume, audioSource);
 			}
-			ChangeHealth(-10, false);
+			ChangeHealth(Constants.BURNING_DAMAGE, false);
 			
 		}
 		isBurning = false;

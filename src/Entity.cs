@@ -94,7 +94,7 @@ public abstract class Entity : MonoBehaviour
     {
         // Half the sprite height in world units at 128 pixels per unit; a 256-pixel-tall sprite
         // gives 256 / 128 / 2 = 1.
-        float offset = GetComponent<SpriteRenderer>().sprite.rect.height / 128f / 2f;
+        float offset = GetComponent<SpriteRenderer>().sprite.rect.height / Constants.PIXELS_PER_UNIT / 2f;
 
         GameObject holder = new GameObject("HealthBarHolder");
         holder.transform.SetParent(transform);
@@ -166,7 +166,7 @@ public abstract class Entity : MonoBehaviour
         SpriteRenderer renderer = GetComponent<SpriteRenderer>();
         if (renderer != null)
         {
-            float duration = 0.2f;
+            float duration = Constants.FLASH_DURATION;
             float startTime = Time.time;
             float endTime = Time.time + duration;
             float elapsedTime = 0;

@@ -115,6 +115,6 @@ public class FireGiant_Armored : Enemy
 
         PlayDeathSound();
         // The delay leaves time for the death sound and animation before the object goes.
-        Destroy(gameObject, 1.3f);
+        Destroy(gameObject, Constants.DEATH_DELAY);
     }
 }

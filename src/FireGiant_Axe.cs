@@ -34,7 +34,7 @@ public class FireGiant_Axe : Enemy
     }
     public override void SelfDestruct()
     {
-        Destroy(gameObject, 1.3f);
+        Destroy(gameObject, Constants.DEATH_DELAY);
     }
     public void PlayIdleSound()
     {

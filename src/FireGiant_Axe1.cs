@@ -8,13 +8,13 @@ public class FireGiant_Axe1 : Enemy
     private AIStateMachine FSM;
     private float idleChance = 0.05f;
 
-    private float hurtSoundTimer;
+    private float idleSoundTimer;
     protected override void Awake()
     {
         base.Awake();
         AddToGameManager();
         canMove = true;
-        hurtSoundTimer = 0;
+        idleSoundTimer = 0;
         animator = GetComponent<Animator>();
         Audio = GetComponentInChildren<AudioSource>();
         FSM = gameObject.AddComponent<FireGiant_Axe_FSM1>();
@@ -26,7 +26,7 @@ public class FireGiant_Axe1 : Enemy
 
     public override void SelfDestruct()
     {
-        Destroy(gameObject, 1.3f);
+        Destroy(gameObject, Constants.DEATH_DELAY);
     }
 
     public override void ChangeHealth(float amount, bool causeRecoil)
@@ -76,16 +76,16 @@ public class FireGiant_Axe1 : Enemy
     /// </summary>
     public void PlayIdleSound()
     {
-        if (hurtSoundTimer <= 0)
+        if (idleSoundTimer <= 0)
         {
             SoundManager.Instance.PlayOneShot(new SoundEffect[]{
                 SoundEffect.FireGiantAnvilHit1,
                 SoundEffect.FireGiantAnvilHit2,
                 SoundEffect.FireGiantAnvilHit3,
             }, 0.5f, Audio, false);
-            hurtSoundTimer = 5f;
+            idleSoundTimer = 5f;
         }
-        hurtSoundTimer--;
+        idleSoundTimer--;
         
     }
 }

@@ -33,7 +33,7 @@ public class FireGiant_Spear : Enemy
             healthCollectible.transform.position = transform.position;
         }
 
-        Destroy(gameObject, 1.3f);
+        Destroy(gameObject, Constants.DEATH_DELAY);
     }
 
     public override void ChangeHealth(float amount, bool willRecoil)

@@ -27,7 +27,7 @@ public class FireGiant_Spear_FSM : AIStateMachine
         AttackState = SpearAttack;
         SpottedState = SpearSpotted;
         FleeState = DefaultFlee;
-        attackDamage = -5f;
+        attackDamage = Constants.SPEAR_GIANT_PUNCH;
         playerMovedEvent = false;
 }
     protected void SpearIdle(float speed)
@@ -58,7 +58,7 @@ public class FireGiant_Spear_FSM : AIStateMachine
         
     }
 
-    protected void SpearSpotted(float range)
+    protected void SpearSpotted(float speed)
     {
         bool isSeen = false;
         // The z value is the giant's own z, not the difference between the two z values.
@@ -112,8 +112,8 @@ public class FireGiant_Spear_FSM : AIStateMachine
         mySpear.transform.position = transform.position;
         mySpear.GetComponent<ArrowObject>().Direction = tarPos;
         mySpear.GetComponent<ArrowObject>().StickToPlayer = false;
-        mySpear.GetComponent<ArrowObject>().DamageAmount = -15;
-        mySpear.GetComponent<ArrowObject>().KillTime = 3;
+        mySpear.GetComponent<ArrowObject>().DamageAmount = Constants.SPEAR_GIANT_DAMAGE;
+        mySpear.GetComponent<ArrowObject>().KillTime = Constants.SPEAR_GIANT_SPEAR_TIME;
 
     }
 

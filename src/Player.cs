@@ -127,13 +127,13 @@ public class Player : Entity
         }
 
         RaycastHit2D[] hits = Physics2D.RaycastAll(transform.position, playerController.facingDirection, 1f, layerMask).ToList()
-            .Where(x => ((x.transform).gameObject.tag == "Enemy" || (x.transform).gameObject.tag == "Obstacle")).ToArray();
+            .Where(x => (x.transform.gameObject.tag == "Enemy" || x.transform.gameObject.tag == "Obstacle")).ToArray();
         bool attackBlocked = false;
         foreach (RaycastHit2D hit in hits)
         {
-            if ((hit.transform).GetComponent<Entity>() && hit.transform != transform)
+            if (hit.transform.GetComponent<Entity>() && hit.transform != transform)
             {
-                Attack((hit.transform).GetComponent<Entity>(), attackDamage);
+                Attack(hit.transform.GetComponent<Entity>(), attackDamage);
                 // With the default attack damage of -20 every entity hit plays the attack sound,
                 // and the swing sound is then skipped.
                 if(attackDamage < 0)
@@ -141,25 +141,25 @@ public class Player : Entity
                     PlayAttackSound();
                     attackBlocked = true;
                 }
-                else if(attackDamage == 0 && (hit.transform).GetComponent<Enemy>())
+                else if(attackDamage == 0 && hit.transform.GetComponent<Enemy>())
                 {
                     SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.AttackBlocked1, SoundEffect.AttackBlocked2 }, 1f, null, false, false);
                     attackBlocked = true;
                 }
             }
-            else if ((hit.transform).GetComponent<EnvironmentObject>() && hit.transform != transform)
+            else if (hit.transform.GetComponent<EnvironmentObject>() && hit.transform != transform)
             {
                 attackBlocked = true;
                 SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.AttackBlocked1, SoundEffect.AttackBlocked2 }, 1f, null, false, false);
-                if ((hit.transform).GetComponent<Prop>())
+                if (hit.transform.GetComponent<Prop>())
                 {
-                    (hit.transform).GetComponent<Prop>().HitMe(transform.position);
+                    hit.transform.GetComponent<Prop>().HitMe(transform.position);
                 }
-                else if ((hit.transform).GetComponent<LavaGeyser>())
+                else if (hit.transform.GetComponent<LavaGeyser>())
                 {
                     // A geyser hit plays the blocked sound but can clear attackBlocked, which
                     // brings back the swing or occupied-node sound below.
-                    attackBlocked = (hit.transform).GetComponent<LavaGeyser>().BreakGeyser();
+                    attackBlocked = hit.transform.GetComponent<LavaGeyser>().BreakGeyser();
                 }
             }
         }
@@ -239,7 +239,7 @@ public class Player : Entity
 
     private void OnCollisionEnter2D(Collision2D collision)
     {
-        print("Entered: " + (collision.transform).name);
+        print("Entered: " + collision.transform.name);
     }
     #endregion
 

@@ -26,9 +26,9 @@ public class SpearObject : MonoBehaviour
         SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.FireGiantSpearWoosh }, volumeScale: 1f, source: GetComponent<AudioSource>(), false, false);
     }
 
-    private void PlayHitSound(bool isplayer)
+    private void PlayHitSound(bool isPlayer)
     {
-        if (isplayer == false)
+        if (isPlayer == false)
         {
             SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.FireGiantSpearHitGround }, volumeScale: 1f, source: GetComponent<AudioSource>(), true, false);
         }
@@ -103,7 +103,7 @@ public class SpearObject : MonoBehaviour
     {
         if (IsFlying == true)
         {
-            Vector2 temp = (Vector2)transform.position;
+            Vector2 temp = transform.position;
 
             // Direction is scaled by speed without normalizing, so a longer vector makes the spear
             // fly faster.
@@ -111,9 +111,9 @@ public class SpearObject : MonoBehaviour
 
             transform.rotation = Quaternion.LookRotation(Vector3.forward, temp - (Vector2)transform.position);
 
-            transform.position = (Vector3)temp;
+            transform.position = temp;
 
-            float dist = Vector2.Distance((Vector2)Target, temp);
+            float dist = Vector2.Distance(Target, temp);
 
             // Within one unit of the target the spear lands, whether or not it hits anything.
             if (dist <= 1)

@@ -8,20 +8,20 @@ public class Wolf : Enemy
 {
     private AIStateMachine fsm;
     private float idleChance = 0.3f;
-    private int wolfhurtSoundTimer;
+    private int wolfHurtSoundTimer;
     protected override void Awake()
     {
         base.Awake();
         AddToGameManager();
         canMove = true;
         animator = GetComponent<Animator>();
-        wolfhurtSoundTimer = 0;
+        wolfHurtSoundTimer = 0;
         Audio = GetComponentInChildren<AudioSource>();
         healthBarHolder = GetComponentsInChildren<Transform>().Where(x => x.name == "HealthBarHolder").FirstOrDefault();
         fsm = gameObject.AddComponent<WolfStateMachine>();
         // This is set after base.Awake has run, so anything base.Awake sets up from maxHealth sees
         // the old value.
-        maxHealth = 50.0f;
+        maxHealth = Constants.WOLF_HEALTH;
     }
     public override void ChangeHealth(float amount, bool hasRecoil)
     {
@@ -37,14 +37,14 @@ public class Wolf : Enemy
     public override void Attack(Entity target, float damage)
     {
         // The damage argument is ignored: a wolf always deals -5 with recoil.
-        target.ChangeHealth(-5, true);
+        target.ChangeHealth(Constants.WOLF_DAMAGE, true);
         PlayAttackSound();
     }
 
     public override void SelfDestruct()
     {
         PlayDeathSound();
-        Destroy(gameObject, 1.3f);
+        Destroy(gameObject, Constants.DEATH_DELAY);
     }
 
     public void PlayAttackSound()
@@ -80,13 +80,13 @@ public class Wolf : Enemy
 
     private void PlayWolfHurtSFX()
     {
-        if (wolfhurtSoundTimer <= 0)
+        if (wolfHurtSoundTimer <= 0)
         {
             SoundManager.Instance.PlayOneShot(new SoundEffect[]{
             SoundEffect.WolfHurt1
         }, 0.2f, Audio);
             // The counter is set to 30 and counted down each physics tick in FixedUpdate.
-            wolfhurtSoundTimer = 30;
+            wolfHurtSoundTimer = Constants.WOLF_HURT_SOUND_DELAY;
         }
 
     }
@@ -94,9 +94,9 @@ public class Wolf : Enemy
     private void FixedUpdate()
     {
         // For hurt sound delay
-        if (wolfhurtSoundTimer > 0)
+        if (wolfHurtSoundTimer > 0)
         {
-            wolfhurtSoundTimer--;
+            wolfHurtSoundTimer--;
         }
     }
 }
