@@ -69,7 +69,7 @@ public class EnvironmentManager : MonoBehaviour {
 			foreach (LavaScript scr in lavaScripts) {
 				// Vector2.Distance ignores z, so only the x/y distance to the player counts; lava
 				// farther than 6 units is left without updates.
-				if (Vector2.Distance(scr.transform.position, playerPos) < 6f) {
+				if (Vector2.Distance(scr.transform.position, playerPos) < Constants.PROCESS_RANGE) {
 					scr.MyFixedUpdate();
 				}
 			}

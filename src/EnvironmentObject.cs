@@ -48,7 +48,7 @@ public abstract class EnvironmentObject : MonoBehaviour
             Rect textureRect = GetComponent<SpriteRenderer>().sprite.textureRect;
             // Treats 128 texture pixels as one world unit, so a 256x128 sprite gets a shadow
             // scaled 1.2 by 0.5.
-            Vector2 worldSize = new Vector2(textureRect.width / 128f, textureRect.height / 128f);
+            Vector2 worldSize = new Vector2(textureRect.width / Constants.PIXELS_PER_UNIT, textureRect.height / Constants.PIXELS_PER_UNIT);
 
             shadow.transform.localPosition = new Vector2(shadow.transform.localPosition.x + shadowOffset.x, shadow.transform.localPosition.y + shadowOffset.y);
             shadow.transform.localScale = new Vector2(worldSize.x * 0.6f, worldSize.y * 0.5f);

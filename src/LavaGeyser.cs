@@ -10,7 +10,7 @@ public class LavaGeyser : EnvironmentObject
 {
     public float geyserCD = 1f;
     public int geyserDuration = 5;
-    private int geyserDamage = -10;
+    private int geyserDamage = Constants.GEYSER_DAMAGE;
     [SerializeField] public GameObject geyserSpawn;
 
     private float cycleTime;
@@ -137,10 +137,10 @@ public class LavaGeyser : EnvironmentObject
             Destroy(geyser);
         }
         geyser = Instantiate(geyserSpawn, new Vector3(transform.position.x, transform.position.y, transform.position.z), Quaternion.identity, transform);
-        StartCoroutine(PreErruption(geyserCD));
+        StartCoroutine(PreEruption(geyserCD));
     }
 
-    private IEnumerator PreErruption(float duration)
+    private IEnumerator PreEruption(float duration)
     {
         bubbling = true;
         eruptionTime = Time.time;
@@ -160,10 +160,10 @@ public class LavaGeyser : EnvironmentObject
         // The tile counts as unsafe only while the geyser erupts.
         GameManager.Instance.MarkNodeSafe(transform.position, false);
 
-        StartCoroutine(EruptDurration(geyserDuration));
+        StartCoroutine(EruptDuration(geyserDuration));
     }
 
-    private IEnumerator EruptDurration(float duration)
+    private IEnumerator EruptDuration(float duration)
     {
         yield return new WaitForSeconds(duration);
 
@@ -196,7 +196,7 @@ public class LavaGeyser : EnvironmentObject
         StartCoroutine(DefreezeAnim(timeLeftOfEruption));
     }
 
-    private IEnumerator DefreezeAnim(float durrationOfEruption)
+    private IEnumerator DefreezeAnim(float durationOfEruption)
     {
         // Thaws over 50 frames, taking _Amount from 1 down to 0.02.
         for (int i = 50; i > 0; i--)
@@ -220,11 +220,11 @@ public class LavaGeyser : EnvironmentObject
 
             if (bubbling)
             {
-                StartCoroutine(PreErruption(durrationOfEruption));
+                StartCoroutine(PreEruption(durationOfEruption));
             }
             else if (erupting)
             {
-                StartCoroutine(EruptDurration(durrationOfEruption));
+                StartCoroutine(EruptDuration(durationOfEruption));
             }
         }
         else

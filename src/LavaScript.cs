@@ -57,7 +57,7 @@ public class LavaScript : MonoBehaviour
             }
             // Runs on every fixed step while frozen and starts another Unfreeze each time; the
             // StopAllCoroutines at the end of Unfreeze ends the others.
-            StartCoroutine(Unfreeze(12f));
+            StartCoroutine(Unfreeze(Constants.LAVA_FREEZE_DURATION));
         }
 
         if (freezeTimer < 12 && frozen)
@@ -69,7 +69,7 @@ public class LavaScript : MonoBehaviour
     private void OnTriggerStay2D(Collider2D collision)
     {
         // Skips damage entirely when the player is more than six units away, even for enemies.
-        if (Vector3.Distance(transform.position, GameManager.Instance.Player.transform.position) > 6)
+        if (Vector3.Distance(transform.position, GameManager.Instance.Player.transform.position) > Constants.PROCESS_RANGE)
         {
             return;
         }

@@ -122,9 +122,8 @@ public class MeteorShadow : EnvironmentObject
         // hasExploded guards against a second trigger from the same meteor dealing damage twice.
         if (collision.gameObject == meteor && !hasExploded)
         {
-            int check = GameManager.Instance.MapGrid[(int)transform.position.x, (int)transform.position.y, (int)transform.position.z];
             // Lava tiles sink the meteor without sound or crater; every other tile explodes.
-            if (check == lavaTile)
+            if (GameManager.Instance.MapGrid[(int)transform.position.x, (int)transform.position.y, (int)transform.position.z] == lavaTile)
             {
                 Sink();
                 spriteRenderer.enabled = false;

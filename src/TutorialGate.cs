@@ -24,7 +24,6 @@ public class TutorialGate : EnvironmentObject
     // Start is called before the first frame update
     void Start()
     {
-        SpriteRenderer sprite = this.gameObject.GetComponent<SpriteRenderer>();
         StartCoroutine(Stall());
         // Occupied immediately on Start and freed in OnDestroy, so the gate blocks its tile for
         // its whole lifetime.
