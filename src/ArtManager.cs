@@ -27,16 +27,16 @@ public class ArtManager : MonoBehaviour
 
         // Each asset name must parse, ignoring case, to a MaterialRef member, or Enum.Parse
         // throws. ToDictionary also throws on two assets with the same name.
-        var localMatArray = Resources.LoadAll<Material>("Art/Materials").ToDictionary(t => t.name, t => t);
+        var materials = Resources.LoadAll<Material>("Art/Materials").ToDictionary(t => t.name, t => t);
 
-        foreach (var mat in localMatArray)
+        foreach (var mat in materials)
         {
             materialRefDictionary.Add((MaterialRef)System.Enum.Parse(typeof(MaterialRef), mat.Key, true), mat.Value);
         }
 
-        var localParticleArray = Resources.LoadAll<GameObject>("Art/ParticleEffects").ToDictionary(t => t.name, t => t);
+        var particlePrefabs = Resources.LoadAll<GameObject>("Art/ParticleEffects").ToDictionary(t => t.name, t => t);
 
-        foreach (var particleSys in localParticleArray)
+        foreach (var particleSys in particlePrefabs)
         {
             // Prefab names map onto ParticleEffect members the same way, and the same parse and
             // duplicate rules apply.

@@ -20,7 +20,7 @@ public class CameraController : MonoBehaviour
 
     private float cameraSpeed = 5f;
 
-    private float vigMaxIntensity = 0.5f;
+    private float vigMaxIntensity = Constants.CASTING_VIG_INTENSITY;
 
     private PostProcessingProfile profile;
     private VignetteModel.Settings castingVignette;
@@ -99,8 +99,8 @@ public class CameraController : MonoBehaviour
                 castingVignette = new VignetteModel.Settings();
                 castingVignette.intensity = 0f;
                 castingVignette.center = new Vector2(0.5f, 0.5f);
-                castingVignette.smoothness = 1f;
-                castingVignette.roundness = 1f;
+                castingVignette.smoothness = Constants.CASTING_VIG_SMOOTHNESS;
+                castingVignette.roundness = Constants.CASTING_VIG_ROUNDNESS;
                 // This writes to the shared profile asset, which is why OnDestroy switches the
                 // vignette off again.
                 profile.vignette.settings = castingVignette;
@@ -120,8 +120,8 @@ public class CameraController : MonoBehaviour
             // are not used here.
             transform.position = target;            
 
-            float pixelWidth = 1280;
-            float pixelHeight = 720;
+            float pixelWidth = Constants.DEFAULT_WIDTH;
+            float pixelHeight = Constants.DEFAULT_HEIGHT;
 
             float targetsAspect  = pixelWidth / pixelHeight;
             float windowAspect = (float)Screen.width / (float)Screen.height;
@@ -129,12 +129,12 @@ public class CameraController : MonoBehaviour
             // pixels per unit.
             if (windowAspect >= targetsAspect)
             {
-                this.GetComponent<Camera>().orthographicSize = pixelHeight / 2f / 128;
+                this.GetComponent<Camera>().orthographicSize = pixelHeight / 2f / Constants.PIXELS_PER_UNIT;
             }
             else
             {
                 float differenceInSize = targetsAspect / windowAspect;
-                this.GetComponent<Camera>().orthographicSize = pixelHeight / 2f / 128;
+                this.GetComponent<Camera>().orthographicSize = pixelHeight / 2f / Constants.PIXELS_PER_UNIT;
             }
         }
     }

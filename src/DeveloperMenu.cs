@@ -44,20 +44,20 @@ public class DeveloperMenu : MonoBehaviour {
         // A second lookup returns the same toggles; the AllRunes toggle triggers ActivateRunes on
         // every change, on or off.
         Toggle[] devToggles = GetComponentsInChildren<Toggle>();
-        foreach (Toggle button in devToggles) {
-            switch (button.name) {
+        foreach (Toggle toggle in devToggles) {
+            switch (toggle.name) {
                 case "PlayerHelth":
-                    button.onValueChanged.AddListener((bool up) => {
-                        UIManager.Instance.PlayerHealth(button.isOn);
+                    toggle.onValueChanged.AddListener((bool isOn) => {
+                        UIManager.Instance.PlayerHealth(toggle.isOn);
                     });
                     break;
                 case "EnemyHealth":
-                    button.onValueChanged.AddListener((bool up) => {
-                        UIManager.Instance.EnemyHealth(button.isOn);
+                    toggle.onValueChanged.AddListener((bool isOn) => {
+                        UIManager.Instance.EnemyHealth(toggle.isOn);
                     });
                     break;
                 case "AllRunes":
-                    button.onValueChanged.AddListener((bool up) => {
+                    toggle.onValueChanged.AddListener((bool isOn) => {
                         GameManager.Instance.ActivateRunes();
                     });
                     break;

@@ -202,8 +202,7 @@ public class GameManager : MonoBehaviour {
                 enemies = new List<GameObject>();
                 LoadAllPrefabs();
                 CreateMapGrid();
-                Vector3 temp = new Vector3();
-                StartCoroutine(SpawnMeteors(temp));
+                StartCoroutine(SpawnMeteors(new Vector3()));
                 SpawnRunes();
                 BlockPaths();
                 UIManager.Instance.WaitForIntroCutScene();
@@ -345,8 +344,7 @@ public class GameManager : MonoBehaviour {
     }
 
     public GameObject CreateEnvironmentObject(EnvironmentPrefab type) {
-        GameObject enemy = Instantiate(environmentPrefabs[type]);
-        return enemy;
+        return Instantiate(environmentPrefabs[type]);
     }
 
     public IEnumerator FreezeTime(float duration) {

@@ -53,11 +53,9 @@ public class HealthBar : MonoBehaviour  {
     }
     private void SetLocation() {
         if(Owner != null) {
-            RectTransform _transform = (RectTransform)transform;
-
             //position hud relative to the screen
             Vector3 screenPos = GameManager.Instance.MainCamera.WorldToScreenPoint(Owner.position);
-            _transform.position = screenPos;
+            transform.position = screenPos;
         }
     }
 

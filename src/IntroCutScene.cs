@@ -30,18 +30,18 @@ public class IntroCutScene : MonoBehaviour
     private string textToFadeIn;
     private string textToShow;
 
-    private Journal getJournalInfo;
+    private Journal journal;
     private AudioSource audioSource;
     private Text introTempText;
 
     private void Awake()
     {
-        // getJournalInfo stays null if the UIManager has no journal.
+        // journal stays null if the UIManager has no journal.
         var journalGO = UIManager.Instance.Journal;
 
         if (journalGO != null)
         {
-            getJournalInfo = journalGO.GetComponent<Journal>();
+            journal = journalGO.GetComponent<Journal>();
         }
 
         audioSource = GetComponent<AudioSource>();
@@ -59,7 +59,7 @@ public class IntroCutScene : MonoBehaviour
 
         // Narration stops once the reader leaves the Start page, or with no journal, and it is not
         // restarted on returning.
-        if (getJournalInfo == null || getJournalInfo.CurrentPage != JournalPage.Opening)
+        if (journal == null || journal.CurrentPage != JournalPage.Opening)
         {
             audioSource.Stop();
         }

@@ -4,7 +4,7 @@ using UnityEngine.PostProcessing;
 
 public class OutroCutScene : MonoBehaviour
 { 
-    private Journal getJournalInfo;
+    private Journal journal;
     private AudioSource audioSource;
     // Use this for initialization
     void Awake()
@@ -13,7 +13,7 @@ public class OutroCutScene : MonoBehaviour
 
         if (journalGO != null)
         {
-            getJournalInfo = journalGO.GetComponent<Journal>();
+            journal = journalGO.GetComponent<Journal>();
         }
 
 
@@ -31,14 +31,14 @@ public class OutroCutScene : MonoBehaviour
     private void Update()
     {
         // Takes the player out of the journal when the key is pressed.
-        if (Input.GetKeyDown(KeyCode.Escape) || getJournalInfo == null)
+        if (Input.GetKeyDown(KeyCode.Escape) || journal == null)
         {
             UIManager.Instance.CloseJournal();
             Destroy(gameObject);
         }
 
         // Narration stops as soon as the reader leaves the Closing page.
-        if (getJournalInfo != null && getJournalInfo.CurrentPage != JournalPage.Closing)
+        if (journal != null && journal.CurrentPage != JournalPage.Closing)
         {
             audioSource.Stop();
         }

@@ -38,7 +38,7 @@ public class PlayerController : MonoBehaviour
     private bool isMoving, isCoroutineRunning;
     private int flinchDelay;
     private int flinchTimer;
-    private float movementSpeed = 7f;
+    private float movementSpeed = Constants.PLAYER_MOVE_SPEED;
     private Animator animator;
     private Vector3 oldLocation = new Vector3(-1, 0, 0);
     private float wallCollisionSoundTimer = 0;
@@ -573,7 +573,7 @@ public class PlayerController : MonoBehaviour
                 // destination tile; on a blocked step it is reset to the current position.
                 target += facingDirection;
 
-                bool isOccupated = true;
+                bool isPathClear = true;
 
                 // Casts one unit along the facing direction on layer 9 only, which covers exactly
                 // the tile the player is about to enter.
@@ -589,10 +589,10 @@ public class PlayerController : MonoBehaviour
                         // An obstacle hit does not block by itself; the obstacle decides from the
                         // player's position and current direction, and its answer becomes the
                         // pass/block flag.
-                        isOccupated = h.transform.gameObject.GetComponent<EnvironmentObject>().OverlayCollision(transform.position, playerScript.CurrDirection);
+                        isPathClear = h.transform.gameObject.GetComponent<EnvironmentObject>().OverlayCollision(transform.position, playerScript.CurrDirection);
                     }else if (h.transform.gameObject.tag == "Enemy" || h.transform.gameObject.tag == "Wall")
                     {
-                        isOccupated = false;
+                        isPathClear = false;
                         break;
                     }
                     
@@ -600,7 +600,7 @@ public class PlayerController : MonoBehaviour
 
                 // A step needs both a free map node and a clear ray. The destination is reserved
                 // at once, before the move starts, so no one else can claim the tile mid-step.
-                if (!GameManager.Instance.IsMapNodeOccupied(target) && isOccupated)
+                if (!GameManager.Instance.IsMapNodeOccupied(target) && isPathClear)
                 {
                     // The tile being left is remembered here and is only released when the player
                     // reaches the target, so both tiles stay reserved while the step is under way.
@@ -839,7 +839,7 @@ public class PlayerController : MonoBehaviour
         if (wallCollisionSoundTimer <= 0)
         {
             SoundManager.Instance.PlayOneShot(new SoundEffect[] { SoundEffect.CollisionRock }, 1.0f);
-            wallCollisionSoundTimer = 30;
+            wallCollisionSoundTimer = Constants.WALL_COLLISION_SOUND_DELAY;
             Debug.Log("Wall Hit");
         }
     }

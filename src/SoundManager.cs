@@ -281,8 +281,7 @@ public class SoundManager : MonoBehaviour
             PlayOneShot(sounds, volume, source, hasPriority, isRandomPitch: true);
 
             //wait for sound to finish
-            float timer = source.clip.length;
-            yield return new WaitForSeconds(timer);
+            yield return new WaitForSeconds(source.clip.length);
         }
     }
 
@@ -421,7 +420,7 @@ public class SoundManager : MonoBehaviour
 
             // Once 4 seconds pass, each physics step rolls again; above 2.99 out of 3 is about a 1
             // in 300 chance per step, so the counter keeps growing until it hits.
-            if (timeSinceLastAmbientSound >= 4f)    //4 seconds pass
+            if (timeSinceLastAmbientSound >= Constants.MIN_TIME_BETWEEN_AMBIENT_SOUNDS)    //4 seconds pass
             {
                 if (Random.Range(0f, 3f) > 2.99f) //small chance to play a sound
                 {

@@ -57,13 +57,11 @@ public class UIManager : MonoBehaviour
 
     public GameObject ScreenInit(ScreenPrefab screen)
     {
-        GameObject screenObject;
         // The indexer throws for a screen that was never loaded, so the null branch only covers a
         // stored null prefab.
         if (screenPrefabs[screen] != null)
         {
-            screenObject = Instantiate(screenPrefabs[screen]);
-            return screenObject;
+            return Instantiate(screenPrefabs[screen]);
         }
         else
         {
@@ -347,13 +345,13 @@ public class UIManager : MonoBehaviour
         GameObject damageText = Instantiate(screenPrefabs[ScreenPrefab.DamageText],
             HUD.transform);
 
-        var transform1 = (RectTransform)damageText.transform;
-        var transformB = (RectTransform)sender.transform;
+        var damageTextRect = (RectTransform)damageText.transform;
+        var barRect = (RectTransform)sender.transform;
         // The text starts above the bar, moved sideways by up to 40 units so stacked hits do not
         // overlap.
-        Vector3 position = new Vector3(transformB.position.x + Random.Range(-40f, 40f), 
-            transformB.position.y + damageYOffset, transformB.position.z);
-        transform1.position = position;
+        Vector3 position = new Vector3(barRect.position.x + Random.Range(-40f, 40f), 
+            barRect.position.y + damageYOffset, barRect.position.z);
+        damageTextRect.position = position;
 
         Vector2 damageTextEndPosition = new Vector2(damageText.transform.position.x, 
             damageText.transform.position.y + transformAmount);
@@ -378,7 +376,7 @@ public class UIManager : MonoBehaviour
         targetColor.a = 0.9f;
 
         StartCoroutine(AnimateDamage(damageText, damageTextEndPosition, 
-            targetColor, 0.5f));
+            targetColor, Constants.HEALTH_TEXT_DURATION));
 
         switch (senderTag)
         {
@@ -469,13 +467,13 @@ public class UIManager : MonoBehaviour
     /// <param name="sender"></param>
     private void OnArrowClick(string sender)
     {
-        int index = -1;
+        int direction = -1;
         if (sender == "UpArrow")
         {
             // Up arrow shifts the rune by +1, anything else by -1.
-            index = 1;
+            direction = 1;
         }
-        GameManager.Instance.Player.GetComponent<PlayerController>().ShiftEquippedRune(index);
+        GameManager.Instance.Player.GetComponent<PlayerController>().ShiftEquippedRune(direction);
     }
 
     /// <summary>
