@@ -846,8 +846,6 @@ public class PlayerController : MonoBehaviour
 
     private void FaceMouseClick()
     {
-        Vector3 targetPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-
         Vector3 objectPos = Camera.main.WorldToScreenPoint(transform.position);
         Vector3 dir = Input.mousePosition - objectPos;
         dir.Normalize();
